@@ -194,6 +194,16 @@ Application.OpenURL("http://www.quabetix.com/Blog/index.html");
 }
 
 
+ /// <summary>
+ /// The key code of an email for one kind of licence ("Subscription", "Island" or "PayPerPlay"):
+ /// the first 32 characters of the uppercase hex SHA-256 of a fixed salt, the kind and the
+ /// lowercased email.
+ /// </summary>
+ public static string generatePassword(string email, string kind) {
+	byte[] hash = System.Security.Cryptography.SHA256.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes("IslandRacer|" + kind + "|" + email.ToLowerInvariant()));
+	return BitConverter.ToString(hash).Replace("-", String.Empty).Substring(0, 32);
+}
+
  public static string getMacAddress() {
 	string mac_snow_strin;
 	if (Application.platform == RuntimePlatform.WindowsPlayer) {

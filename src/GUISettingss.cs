@@ -212,6 +212,8 @@ public class GUISettingss : MonoBehaviour
 			{
 				GUI.enabled = true;
 			}
+			// The paint of the car: colours 0-7 tint it, the last cell (8) keeps its own paint.
+			selectedColor = GUI.SelectionGrid(checked(new Rect((float)(Screen.width / 2 - 135), (float)(Screen.height / 2 + 130), (float)270, (float)30)), selectedColor, colorsList, 9, colorStyle);
 			// The Proxy toggle appears only in Online mode, and only when activateProxyUse is set.
 			if (selectionMode == 2 && activateProxyUse)
 			{

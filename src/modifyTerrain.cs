@@ -42,6 +42,9 @@ public partial class ModifyTerrain : MonoBehaviour
 	public float[] waypointx;
 	public float[] waypointy;
 	
+	// Detail level of the road mesh that RoadMeshUpdate keeps when it is given a path.
+	public float geoQualityFloat = 1;
+	
 	Zipper zipper;
 	
 	public ModifyTerrain()
@@ -654,6 +657,85 @@ public partial class ModifyTerrain : MonoBehaviour
 			StoreTerrainData();
 			StartCoroutine(CreateTheWorld());
 		}
+	}
+	
+	/// <summary>
+	/// Draws the waypoint loop, as wide as the road, into the splatmap road mask (road opaque
+	/// black, the rest clear) and makes widesplatmap from it, widened by the blur component.
+	/// </summary>
+	public void PlotTrack() {
+		int w = splatmap.width;
+		int h = splatmap.height;
+		splatmap.SetPixels(new Color[w*h]);
+		Vector3 corner = Terrain.activeTerrain.transform.position;
+		float scalex = w/terrain.size.x;
+		float scalez = h/terrain.size.z;
+		// Half the road width that BuildTrack gives the track, in pixels.
+		float radius = Mathf.Max(1, 10*scalex);
+		for (int i=0; i<numberofrays+1; i++) {
+			Vector2 from = new Vector2((waypointx[i]+1000-corner.x)*scalex, (waypointy[i]+1000-corner.z)*scalez);
+			Vector2 to = new Vector2((waypointx[i+1]+1000-corner.x)*scalex, (waypointy[i+1]+1000-corner.z)*scalez);
+			int steps = (int)(Vector2.Distance(from, to)*2)+1;
+			for (int s=0; s<=steps; s++) {
+				Vector2 p = Vector2.Lerp(from, to, (float)s/steps);
+				for (int px=(int)(p.x-radius); px<=(int)(p.x+radius); px++)
+					for (int pz=(int)(p.y-radius); pz<=(int)(p.y+radius); pz++)
+						if (px>=0 && pz>=0 && px<w && pz<h && Vector2.Distance(p, new Vector2(px+0.5f, pz+0.5f))<=radius)
+							splatmap.SetPixel(px, pz, Color.black);
+			}
+		}
+		splatmap.Apply();
+		widesplatmap = new Texture2D(w, h);
+		widesplatmap.SetPixels(splatmap.GetPixels());
+		blur widen = (blur)GetComponent("blur");
+		widen.ExpandTexture(widen.expandLevel, widesplatmap, splatmap);
+		splatready = true;
+	}
+	
+	/// <summary>
+	/// Puts trees at random places on grass where the road mask shows no road.
+	/// </summary>
+	public void PlaceTrees(Texture2D roadmask) {
+		if (terrain.treePrototypes.Length == 0) return;
+		System.Collections.Generic.List<TreeInstance> trees = new System.Collections.Generic.List<TreeInstance>();
+		for (int n=0; n<3000; n++) {
+			float u = Random.value;
+			float v = Random.value;
+			if (!OffRoadGrass(roadmask, u, v)) continue;
+			TreeInstance tree = new TreeInstance();
+			tree.position = new Vector3(u, terrain.GetInterpolatedHeight(u, v)/terrain.size.y, v);
+			tree.prototypeIndex = Random.Range(0, terrain.treePrototypes.Length);
+			tree.widthScale = Random.Range(0.8f, 1.2f);
+			tree.heightScale = tree.widthScale;
+			tree.color = Color.white;
+			tree.lightmapColor = Color.white;
+			trees.Add(tree);
+		}
+		terrain.treeInstances = trees.ToArray();
+	}
+	
+	/// <summary>
+	/// Fills every detail layer on grass where the road mask shows no road, and clears it
+	/// elsewhere.
+	/// </summary>
+	public void PlaceDetails(Texture2D roadmask) {
+		int res = terrain.detailResolution;
+		for (int layer=0; layer<terrain.detailPrototypes.Length; layer++) {
+			int[,] detail = new int[res, res];
+			for (int z=0; z<res; z++)
+				for (int x=0; x<res; x++)
+					if (OffRoadGrass(roadmask, (x+0.5f)/res, (z+0.5f)/res)) detail[z,x] = 1;
+			terrain.SetDetailLayer(0, 0, layer, detail);
+		}
+	}
+	
+	/// <summary>
+	/// u and v run from 0 to 1 over the terrain. Grass is the height band that CreateSplatmap
+	/// paints with layer 0; a mask pixel with alpha above 0.5 is road.
+	/// </summary>
+	bool OffRoadGrass(Texture2D roadmask, float u, float v) {
+		float height = terrain.GetInterpolatedHeight(u, v)/terrain.size.y;
+		return height>=0.1f && height<0.35f && (roadmask == null || roadmask.GetPixel((int)(u*roadmask.width), (int)(v*roadmask.height)).a <= 0.5f);
 	}
 	
 	/// <summary>

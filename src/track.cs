@@ -1,7 +1,263 @@
 using UnityEngine;
+using System.Collections;
 using Array = UnityScript.Lang.Array;
 
 public partial class track : MonoBehaviour {
+
+	// Key nodes (KeyNode) of the road, in road order, and the spline points sampled so far.
+	public static Array keyNodeArray = new Array();
+	public static Array innerNodes = new Array();
+	// The road's own mesh; roadSurface, roadSurrounding and roadinnerSurrounding hold the road
+	// surface and the roadside strips beyond its left and right edge.
+	public static GameObject road;
+	public GameObject roadSurface;
+	public GameObject roadSurrounding;
+	public GameObject roadinnerSurrounding;
+	public Transform cube;
+	public Transform LookatTransform;
+	// Road width, and the spline's sampling distance along x and z.
+	public static float pathWidth;
+	public static float trackSampleWidth;
+	public static float trackSampleHeight;
+	// Road, surfaces and roadsides together.
+	public static float totalwidth;
+	// Fly-by speed and camera height above the road.
+	public static float speed = 1;
+	public static float camHeight = 3;
+	// -1 while no key node is selected.
+	public static int selectedNode = -1;
+	public static bool terrainDone;
+	public static bool roadInit;
+	public static bool updateModeFlag;
+	// Surface width beyond each road edge, and roadside width beyond the surface.
+	public float pathIndent;
+	public float startHeightAdjustAt;
+	// The road texture repeats every roadUVY units along the road.
+	public float roadUVY = 10;
+	public float roadHeight = 5;
+	// The terrain under the road is lowered this far below it.
+	public float lowerPath = 0.5f;
+	public int roadlayer = 8;
+	public int roadDivisions;
+	public int roadBorder;
+	public Texture2D roadMask;
+	// Spline points (Point) of the last rebuild.
+	public Array points = new Array();
+	// Build progress: 20 once the road is built, 30 and 40 as the terrain is fitted to it.
+	public int statusval;
+	public float terrainPerc;
+	public bool builtTerrain;
+	public bool addFlag;
+	public bool smoothFlag;
+	public int totalPoints;
+	public int nodeCountDone;
+	public int cubeCount;
+	public int faces;
+	public int faceCount;
+	public int i;
+	public float roadLength;
+	public float tiltingLeftDistance;
+	public float tiltingRightDistance;
+	public Vector3 lastPosition;
+	public Vector3 lastInnerPoint;
+	public Vector3 helperDir;
+	public Vector3 startPosCam;
+	public Vector3 startPosLookAt;
+	public Vector3 camPosBeforeFlyBy;
+	public Vector3 camLookAtBeforeFlyBy;
+	// The active terrain, its heightmap cell size, size and start corner.
+	public Terrain terrain;
+	public TerrainData terrainInfo;
+	public float sampleWidth;
+	public float sampleHeight;
+	public float terrainWidth;
+	public float terrainHeight;
+	public float terrainStartLeft;
+	public float terrainStartForward;
+	// Working heights, row by row (z * heightmapWidth + x), and the heights kept before the road
+	// changed them.
+	public float[] tmpHeightmap;
+	public float[,] heightmap;
+	// Heightmap cells (tPoint) already fitted to the road and to its path.
+	public Array tPointsDone = new Array();
+	public Array tPointsPathDone = new Array();
+	public Texture2D[] backupTexs;
+	public ArrayList curveVerticesLeft = new ArrayList();
+	public ArrayList curveVerticesRight = new ArrayList();
+	public ArrayList roadVerticesLeft = new ArrayList();
+	public ArrayList roadVerticesRight = new ArrayList();
+	public ArrayList surVerticesLeftInner = new ArrayList();
+	public ArrayList surVerticesLeftOuter = new ArrayList();
+	public ArrayList surVerticesRightInner = new ArrayList();
+	public ArrayList surVerticesRightOuter = new ArrayList();
+	public ArrayList roadUV = new ArrayList();
+	public ArrayList roadTriangles = new ArrayList();
+	public ArrayList roadColors = new ArrayList();
+	public ArrayList curveUV = new ArrayList();
+	public ArrayList curveTriangles = new ArrayList();
+	public ArrayList curveColors = new ArrayList();
+	public ArrayList surUV = new ArrayList();
+	public ArrayList surTriangles = new ArrayList();
+	public ArrayList surColors = new ArrayList();
+	public ArrayList surinUV = new ArrayList();
+	public ArrayList surinTriangles = new ArrayList();
+	public ArrayList surinColors = new ArrayList();
+	// Mesh data of the road surface (r), its left roadside (rs) and its right roadside (ris).
+	public Vector3[] rv;
+	public Vector2[] ru;
+	public int[] rt;
+	public Color[] rc;
+	public Vector3[] rsv;
+	public Vector2[] rsu;
+	public int[] rst;
+	public Color[] rsc;
+	public Vector3[] risv;
+	public Vector2[] risu;
+	public int[] rist;
+	public Color[] risc;
+
+	/// <summary>
+	/// Builds the road through the waypoints in positions: one key node at each, raised by its
+	/// entry in heights and tilted by its entry in tiltings; the spline between them; the road
+	/// points, surfaces and meshes; then the terrain fitted to the road (when adjustTerrain is
+	/// set), after which RoadMeshUpdate raises ModifyTerrain.alldone. sampleSize is the spline's
+	/// sampling distance in heightmap cells and textureScale the road texture's repeat length.
+	/// </summary>
+	public virtual void CreateTrack (Array positions, float width, float indent, float surrounding, Array tiltings, Array heights, int sampleSize, int divisions, int border, bool adjustTerrain, Texture2D[] textures, Texture2D mask, float textureScale) {
+		ModifyTerrain.progressBarFlag = true;
+		terrainDone = false;
+		statusval = 0;
+		TerrainDetails();
+		pathWidth = width;
+		pathIndent = indent;
+		startHeightAdjustAt = surrounding;
+		totalwidth = width + 2 * (indent + surrounding);
+		trackSampleWidth = sampleSize * sampleWidth;
+		trackSampleHeight = sampleSize * sampleHeight;
+		roadDivisions = divisions;
+		roadBorder = border;
+		roadMask = mask;
+		roadUVY = textureScale;
+		if (textures != null && textures.Length >= 4) {
+			StoreTerrainTexs(textures);
+		}
+		road = RoadObject(road, "Road");
+		roadSurface = RoadObject(roadSurface, "RoadSurface");
+		roadSurrounding = RoadObject(roadSurrounding, "RoadSurrounding");
+		roadinnerSurrounding = RoadObject(roadinnerSurrounding, "RoadInnerSurrounding");
+		if (!LookatTransform) {
+			LookatTransform = new GameObject("LookAt").transform;
+		}
+		if (Camera.main) {
+			startPosCam = Camera.main.transform.position;
+			startPosLookAt = startPosCam + Camera.main.transform.forward * 100;
+		}
+		keyNodeArray.Clear();
+		innerNodes.Clear();
+		tPointsPathDone.Clear();
+		for (int n = 0; n < positions.length; n++) {
+			KeyNode keyNode = new KeyNode();
+			keyNode.position = (Vector3)positions[n] + Vector3.up * System.Convert.ToSingle((object)heights[n]);
+			keyNode.num = n;
+			// A tilted node raises its left edge and lowers its right edge.
+			keyNode.leftTilting = System.Convert.ToSingle((object)tiltings[n]);
+			keyNode.rightTilting = -keyNode.leftTilting;
+			keyNode.ResetTiltingChange();
+			keyNode.leftIndent = indent;
+			keyNode.rightIndent = indent;
+			keyNode.leftSurrounding = surrounding;
+			keyNode.rightSurrounding = surrounding;
+			keyNodeArray.Add(keyNode);
+		}
+		cubeCount = keyNodeArray.length;
+		selectedNode = -1;
+		statusval += 10;
+		// The spline hands its points to StartActionAfterSpline, which builds the road points.
+		((cubicHermite)GetComponent("cubicHermite")).RunSpline(true, 0, new Array(), -1);
+		InitRoadParams();
+		BuiltTriangles();
+		roadInit = true;
+		statusval += 10;
+		if (adjustTerrain) {
+			StartCoroutine(GenerateDefaultTerrain(KeyNodeAt(0).position));
+		}
+		else {
+			// Without fitting the terrain the road is finished at once.
+			statusval += 20;
+			terrainDone = true;
+			ModifyTerrain.progressBarFlag = false;
+			RoadMeshUpdate(1, 0, "", true);
+		}
+	}
+
+	/// <summary>
+	/// A road mesh object that the scene does not hold is made here, on the road layer.
+	/// </summary>
+	GameObject RoadObject (GameObject roadObject, string objectName) {
+		if (roadObject) {
+			return roadObject;
+		}
+		roadObject = new GameObject(objectName);
+		roadObject.AddComponent(typeof(MeshFilter));
+		roadObject.AddComponent(typeof(MeshRenderer));
+		roadObject.layer = roadlayer;
+		return roadObject;
+	}
+
+	/// <summary>
+	/// Takes the spline's points and rebuilds the road points of the key nodes they belong to,
+	/// starting from lastPosition. Key nodes without new points keep theirs, so totalPoints counts
+	/// the road points of every key node.
+	/// </summary>
+	public virtual void StartActionAfterSpline (Array splinePoints, Vector3 lastPosition) {
+		points = splinePoints;
+		BuiltSlopes(0, lastPosition);
+		totalPoints = 0;
+		foreach (KeyNode keyNode in keyNodeArray) {
+			totalPoints += keyNode.rightRoadArray.length;
+		}
+	}
+
+	/// <summary>
+	/// Reads the active terrain: its data, heightmap cell size, size and start corner, and copies
+	/// its heights into tmpHeightmap. The first read after a reset also keeps them for Restore.
+	/// </summary>
+	public virtual void TerrainDetails () {
+		terrain = Terrain.activeTerrain;
+		terrainInfo = terrain.terrainData;
+		terrainWidth = terrainInfo.size.x;
+		terrainHeight = terrainInfo.size.z;
+		sampleWidth = terrainWidth / (terrainInfo.heightmapWidth - 1);
+		sampleHeight = terrainHeight / (terrainInfo.heightmapHeight - 1);
+		terrainStartLeft = terrain.transform.position.x;
+		terrainStartForward = terrain.transform.position.z;
+		float[,] heights = terrainInfo.GetHeights(0, 0, terrainInfo.heightmapWidth, terrainInfo.heightmapHeight);
+		if (heightmap == null) {
+			heightmap = (float[,])heights.Clone();
+		}
+		CopyToTmpHeightmap(heights);
+	}
+
+	/// <summary>
+	/// Puts back the heights kept before the road changed them.
+	/// </summary>
+	public virtual void Restore () {
+		if (heightmap == null) {
+			return;
+		}
+		terrainInfo.SetHeights(0, 0, (float[,])heightmap.Clone());
+		CopyToTmpHeightmap(heightmap);
+	}
+
+	void CopyToTmpHeightmap (float[,] heights) {
+		int width = heights.GetLength(1);
+		tmpHeightmap = new float[heights.Length];
+		for (int z = 0; z < heights.GetLength(0); z++) {
+			for (int x = 0; x < width; x++) {
+				tmpHeightmap[z * width + x] = heights[z, x];
+			}
+		}
+	}
 
 	static KeyNode KeyNodeAt (int index) {
 		return (KeyNode)keyNodeArray[index];
