@@ -8,6 +8,7 @@ public class MacFinder {
 	public static string[] GetMacAddresses () {
 		List<string> addresses = new List<string>();
 		foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces()) {
+			if (adapter.NetworkInterfaceType == NetworkInterfaceType.Loopback) continue;
 			byte[] bytes = adapter.GetPhysicalAddress().GetAddressBytes();
 			if (bytes.Length == 0) continue;
 			string[] parts = new string[bytes.Length];

@@ -16,6 +16,7 @@ public static class Engine {
 	internal static readonly List<GameObject> objects = new List<GameObject>();
 	internal static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
 	internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+	internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();	// by name, for Network.Instantiate from a peer
 	internal static string pendingLevel;
 	static int building;
 	static readonly HashSet<(Collider, Rigidbody)> inside = new HashSet<(Collider, Rigidbody)>();
@@ -29,6 +30,7 @@ public static class Engine {
 	public static void Frame(float seconds) {
 		if (pendingLevel != null) LoadPending();
 		Time.Advance(seconds);
+		Network.Poll();
 		EachBehaviour(mb => {
 			if (!mb.awoken) Wake(mb.go, false);
 			if (mb.awoken && !mb.started) { mb.started = true; Call(mb, "Start"); }
@@ -66,6 +68,7 @@ public static class Engine {
 
 	// Takes the object and its children out of the scene: a template for Instantiate that never runs.
 	public static GameObject MakePrefab(GameObject go) {
+		prefabs[go.name] = go;
 		foreach (GameObject g in go.Tree()) { g.isPrefab = true; g.keep = true; objects.Remove(g); }
 		return go;
 	}
@@ -77,7 +80,7 @@ public static class Engine {
 
 	public static void Reset() {
 		foreach (GameObject g in objects.ToArray()) if (g && g.transform.parentT is null) DestroyNow(g);
-		objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); inside.Clear();
+		objects.Clear(); prefabs.Clear(); pendingDestroy.Clear(); coroutines.Clear(); inside.Clear();
 		pendingLevel = null; building = 0; SceneLoader = null; QuitRequested = false;
 		Time.Reset(); Input.Reset(); Screen.Reset(); Application.Reset(); PlayerPrefs.Reset(); GUI.Reset(); Network.Reset();
 	}

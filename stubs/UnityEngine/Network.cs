@@ -68,11 +68,12 @@ namespace UnityEngine
 		void SendInstantiate(Object prefab, Vector3 position, Quaternion rotation, int group, GameObject made);
 		void RemoveRPCs(NetworkPlayer player);
 		void DestroyPlayerObjects(NetworkPlayer player);
+		void Poll();	// once a frame on the main thread: handle what arrived, send what is due
 	}
 
 	public static class Network
 	{
-		public static INetworkLink link;
+		public static INetworkLink link = new TcpNetworkLink();
 		public static NetworkPeerType peerType = NetworkPeerType.Disconnected;
 		public static NetworkPlayer player = new NetworkPlayer(0, "127.0.0.1", 0);
 		public static NetworkPlayer[] connections = new NetworkPlayer[0];
@@ -89,14 +90,18 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			link = null;
+			(link as TcpNetworkLink)?.Disconnect();
+			link = new TcpNetworkLink();
 			peerType = NetworkPeerType.Disconnected;
 			player = new NetworkPlayer(0, "127.0.0.1", 0);
 			connections = new NetworkPlayer[0];
 			testStatus = ConnectionTesterStatus.PublicIPIsConnectable;
 			useNat = useProxy = false;
+			isMessageQueueRunning = true;
 			lastViewID = 0;
 		}
+
+		internal static void Poll() { if (link != null) link.Poll(); }
 
 		public static bool HavePublicAddress() { return true; }
 		public static ConnectionTesterStatus TestConnection() { return testStatus; }
