@@ -144,7 +144,7 @@ public static class Commands
 		{
 			if (!g || !g.active) continue;
 			// A 3D button (it takes mouse events) with the texture it shows.
-			if (g.renderer && g.GetComponents(typeof(MonoBehaviour)).Any(c => c.GetType().GetMethod("OnMouseUp") != null))
+			if (g.renderer && g.GetComponents(typeof(MonoBehaviour)).Any(c => c.GetType().GetMethod("OnMouseUp") != null || c.GetType().GetMethod("OnMouseEnter") != null))
 				Engine.Out.WriteLine("object " + g.name + " \"" + (g.renderer.material.mainTexture ? g.renderer.material.mainTexture.name : "") + "\"");
 			GUIText t = g.GetComponent<GUIText>();
 			if (t && t.enabled) Engine.Out.WriteLine("text GUIText " + g.name + " \"" + OneLine(t.text) + "\"");

@@ -6,7 +6,9 @@ using UnityEngine;
 static class Play {
 	public static StringWriter output;
 
+	// The servers that the game asks stay on this machine: a closed loopback port unless a test points them at a server.
 	public static void Start(string folder = null) {
+		WWW.server = "http://127.0.0.1:1";
 		folder ??= Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		Directory.SetCurrentDirectory(folder);
