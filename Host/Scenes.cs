@@ -188,6 +188,7 @@ public static class Scenes
 	{
 		Camera cam = MainCamera(new Vector3(1000, 120, 800));
 		cam.gameObject.AddComponent<CameraFollow>();
+		cam.gameObject.AddComponent<UnderwaterEffects>();
 		GameObject gui = Navigation();
 		gui.AddComponent<GUIQuabetixGame>();
 		GUIText finish = Text("FinishText", "");
@@ -232,7 +233,8 @@ public static class Scenes
 	// its speed, its body reflects) or the rival's. The body "Carroceria" wears the car's texture.
 	static Transform CarPrefab(int c, bool player)
 	{
-		GameObject car = new GameObject(CarNames[c], typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(Car));
+		// A peer makes the other player's car from the prefab of the same name: the rival's has its own.
+		GameObject car = new GameObject(CarNames[c] + (player ? "" : "AI"), typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(Car));
 		car.GetComponent<BoxCollider>().size = new Vector3(2, 1.5f, 4);
 		car.audio.clip = Clip("Engine");
 		GameObject body = Body(car, c);
@@ -335,6 +337,7 @@ public static class Scenes
 		mt.variation = 0.0003f;
 		mt.terrainTextures = textures;
 		mt.splatmap = Tex("Splatmap", 256);
+		spawn.splatMap = mt.splatmap;
 		mt.loadingText = Text("LoadingText", "Creating the island...").gameObject;
 		mt.spawn = spawn.gameObject;
 		mt.waypointsparent = new GameObject("Waypoints").transform;
@@ -345,10 +348,10 @@ public static class Scenes
 		mt.skyMaterial = Mat("Sky", null);
 
 		track tr = island.AddComponent<track>();
-		tr.roadSurface = RoadPart("RoadSurface");
-		tr.roadSurrounding = RoadPart("RoadSurrounding");
-		tr.roadinnerSurrounding = RoadPart("RoadInnerSurrounding");
-		track.road = RoadPart("Road");
+		tr.roadSurface = RoadPart("RoadSurface", true);
+		tr.roadSurrounding = RoadPart("RoadSurrounding", true);
+		tr.roadinnerSurrounding = RoadPart("RoadInnerSurrounding", true);
+		track.road = RoadPart("Road", false);
 		tr.cube = Engine.MakePrefab(new GameObject("Cube", typeof(MeshRenderer))).transform;
 		tr.LookatTransform = new GameObject("LookAt").transform;
 		island.AddComponent<cubicHermite>();
@@ -358,9 +361,13 @@ public static class Scenes
 		island.AddComponent<TerrainDataTransfer>();
 	}
 
-	static GameObject RoadPart(string name)
+	// On the road layer (8) that the terrain fitting casts its rays at; the surfaces carry the
+	// colliders that track.MeshUpdate refreshes (the road gets its own once it is built).
+	static GameObject RoadPart(string name, bool collider)
 	{
 		GameObject g = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
+		g.layer = 8;
+		if (collider) g.AddComponent<MeshCollider>();
 		g.renderer.material = Mat(name, null);
 		return g;
 	}

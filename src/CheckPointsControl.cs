@@ -11,7 +11,8 @@ public class CheckPointsControl : MonoBehaviour {
 	public static int currentnumber;
 	public static int opponentnumber;
 	/// <summary>
-	/// "1St" while the player is ahead of the rival or level with it, "2Nd" otherwise.
+	/// "1St" while the player is ahead of the rival, "2Nd" while behind; on a level count the
+	/// one who got there first keeps the lead (a race starts level, in the lead).
 	/// </summary>
 	public static string myposition = "1St";
 
@@ -30,7 +31,7 @@ public class CheckPointsControl : MonoBehaviour {
 		if ((carname == "CarAI" || carname == "CarRemote") && mynumber == NextNumber(opponentnumber)) {
 			opponentnumber += 1;
 		}
-		myposition = currentnumber >= opponentnumber ? "1St" : "2Nd";
+		if (currentnumber != opponentnumber) myposition = currentnumber > opponentnumber ? "1St" : "2Nd";
 	}
 
 	int NextNumber (int count) {

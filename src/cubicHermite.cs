@@ -270,7 +270,7 @@ public class cubicHermite : MonoBehaviour
 		}
 		else{
 			flyby = false;
-			((track) (Component) GetComponent("track")).ResetCamAfterFlyby(true);
+			StartCoroutine(((track) (Component) GetComponent("track")).ResetCamAfterFlyby(true));
 		}
 		return null;
 	}
@@ -370,7 +370,7 @@ public class cubicHermite : MonoBehaviour
 					flag = true;
 				}
 			}
-			((track) (Component) GetComponent("track")).ResetCamAfterFlyby(true);
+			StartCoroutine(((track) (Component) GetComponent("track")).ResetCamAfterFlyby(true));
 			
 		}
 	}

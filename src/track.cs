@@ -201,6 +201,10 @@ public partial class track : MonoBehaviour {
 		roadObject.AddComponent(typeof(MeshFilter));
 		roadObject.AddComponent(typeof(MeshRenderer));
 		roadObject.layer = roadlayer;
+		// GenerateDefaultTerrain casts its rays at the surfaces; the road gets its collider when built.
+		if (objectName != "Road") {
+			roadObject.AddComponent(typeof(MeshCollider));
+		}
 		return roadObject;
 	}
 
