@@ -136,7 +136,8 @@ namespace Server
 		string Login(string name)
 		{
 			long id = nextUser++;
-			players[id] = new Player { Name = name, Seen = DateTime.UtcNow };
+			// Listed from its first poll: the name comes cut at '#' here (the URL's fragment is not sent).
+			players[id] = new Player { Name = name, Seen = DateTime.MinValue };
 			// The caller takes the eighth line and strips it down to the id.
 			return "<html>\n<head>\n<script type=\"text/javascript\">\n"
 				+ "var ajx_name='" + name.Replace("'", "") + "';\n"
