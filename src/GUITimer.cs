@@ -103,7 +103,7 @@ public class GUITimer : MonoBehaviour {
 		if (CheckPointsControl.opponentnumber > lastCP) {
 			if (GUISettingss.selectionMode == 2) {
 				if (!onefinished) {
-					if (CheckPointsControl.opponentnumber <= lastCP) {
+					if (CheckPointsControl.currentnumber <= lastCP) {
 						if (CheckPointsControl.myposition == "1St") {
 							playAgainMessage = string.Empty;
 						}
