@@ -68,7 +68,7 @@ public static class Commands
 		Engine.Frame();
 	}
 
-	public static void RunFor(double seconds)
+	static void RunFor(double seconds)
 	{
 		if (Step > 0) { for (int n = (int)Math.Ceiling(seconds / Step - 1e-6); n > 0 && !Quit; n--) Frame(); return; }
 		double end = clock.Elapsed.TotalSeconds + seconds;
@@ -135,7 +135,7 @@ public static class Commands
 	}
 
 	// The level, every GUI element of the last frame, then the texts of the active GUIText and TextMesh objects.
-	public static void PrintScreen()
+	static void PrintScreen()
 	{
 		Engine.Out.WriteLine("level " + Application.loadedLevelName);
 		Engine.Out.WriteLine("screen " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " full screen" : " windowed"));

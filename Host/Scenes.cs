@@ -84,7 +84,6 @@ public static class Scenes
 		q.listStyle = Style("list");
 		q.listStyleCopy = Style("listcopy");
 		q.titleStyleRed = Style("titlered");
-		q.titleStyleBlue = Style("titleblue");
 		q.quabetixSkin = Skin("quabetix");
 		q.skinrest = Skin("rest");
 		q.gameObject.AddComponent<NetworkLevelLoad>();
@@ -127,7 +126,6 @@ public static class Scenes
 		a.CustomText = Style("text");
 		a.TitleText = Style("titletext");
 		a.titleStyleRed = Style("titlered");
-		a.Title = Tex("Title", 8);
 		a.VideoLogo = new MovieTexture { name = "LogoMovie" };
 		a.skinrest = Skin("rest");
 		a.quabetixSkin = Skin("quabetix");
@@ -244,7 +242,7 @@ public static class Scenes
 			car.AddComponent<NetworkRigidbody>();
 			car.AddComponent<CarNetworkInit>();
 			car.AddComponent<TestSound>();
-			body.AddComponent<OneFaceReflection>().skyMaterial = Mat("Sky", null);
+			body.AddComponent<OneFaceReflection>();
 			GUIText speed = Text("SpeedText", "");
 			speed.transform.parent = car.transform;
 			speed.gameObject.AddComponent<SpeedScript>().car = car;
@@ -340,36 +338,18 @@ public static class Scenes
 		spawn.splatMap = mt.splatmap;
 		mt.loadingText = Text("LoadingText", "Creating the island...").gameObject;
 		mt.spawn = spawn.gameObject;
-		mt.waypointsparent = new GameObject("Waypoints").transform;
 		mt.checkpointsparent = new GameObject("CheckPoints").transform;
 		mt.checkPoint = Engine.MakePrefab(CheckPoint("CheckPoint", 0)).transform;
 		mt.timer = timer;
 		mt.torre = new GameObject("Tower").transform;
 		mt.skyMaterial = Mat("Sky", null);
 
-		track tr = island.AddComponent<track>();
-		tr.roadSurface = RoadPart("RoadSurface", true);
-		tr.roadSurrounding = RoadPart("RoadSurrounding", true);
-		tr.roadinnerSurrounding = RoadPart("RoadInnerSurrounding", true);
-		track.road = RoadPart("Road", false);
-		tr.cube = Engine.MakePrefab(new GameObject("Cube", typeof(MeshRenderer))).transform;
-		tr.LookatTransform = new GameObject("LookAt").transform;
+		// track makes the road parts (Road, RoadSurface, RoadSurrounding, RoadInnerSurrounding) as it builds.
+		island.AddComponent<track>();
 		island.AddComponent<cubicHermite>();
 		blur b = island.AddComponent<blur>();
-		b.smoothLevel = 1;
 		b.expandLevel = 1;
 		island.AddComponent<TerrainDataTransfer>();
-	}
-
-	// On the road layer (8) that the terrain fitting casts its rays at; the surfaces carry the
-	// colliders that track.MeshUpdate refreshes (the road gets its own once it is built).
-	static GameObject RoadPart(string name, bool collider)
-	{
-		GameObject g = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
-		g.layer = 8;
-		if (collider) g.AddComponent<MeshCollider>();
-		g.renderer.material = Mat(name, null);
-		return g;
 	}
 
 	// ---- parts ----

@@ -1,13 +1,11 @@
 using UnityEngine;
 
 // The main camera of a game level follows the car it is given with SetTarget (sent by the spawn
-// and by CarNetworkInit): it stays behind and above the car and looks at it.
+// and by CarNetworkInit): it stays 10 behind and 4 above the car and looks at it.
 [System.Serializable]
 public class CameraFollow : MonoBehaviour {
 
-	public Transform target;
-	public float distance = 10;
-	public float height = 4;
+	Transform target;
 
 	public void SetTarget (Transform t) {
 		target = t;
@@ -15,7 +13,7 @@ public class CameraFollow : MonoBehaviour {
 
 	public void LateUpdate () {
 		if (!target) return;
-		transform.position = target.position - target.forward * distance + Vector3.up * height;
+		transform.position = target.position - target.forward * 10 + Vector3.up * 4;
 		transform.LookAt(target);
 	}
 }

@@ -9,12 +9,10 @@ public class Car : MonoBehaviour {
 	public static int waypoints;
 	public static int WPnumber;
 
-	private bool userInput = true;
-
 	/// <summary>
-	/// A remote car is driven by its owner, so it takes no input here.
+	/// A remote car is driven by its owner, so it takes no input here; this class reads no driving
+	/// input, so there is nothing to switch off.
 	/// </summary>
 	public virtual void SetEnableUserInput (bool enableInput) {
-		userInput = enableInput;
 	}
 }

@@ -11,9 +11,7 @@ public class MacFinder {
 			if (adapter.NetworkInterfaceType == NetworkInterfaceType.Loopback) continue;
 			byte[] bytes = adapter.GetPhysicalAddress().GetAddressBytes();
 			if (bytes.Length == 0) continue;
-			string[] parts = new string[bytes.Length];
-			for (int i = 0; i < bytes.Length; i++) parts[i] = bytes[i].ToString("x2");
-			addresses.Add(string.Join(":", parts));
+			addresses.Add(System.BitConverter.ToString(bytes).Replace("-", ":").ToLowerInvariant());
 		}
 		return addresses.ToArray();
 	}

@@ -4,7 +4,7 @@ public class Shell {
 	/// <summary>
 	/// Runs a command and returns what it printed, or an empty string when it cannot run.
 	/// </summary>
-	public static string shell (string cmd, string args = "") {
+	public static string shell (string cmd, string args) {
 		try {
 			ProcessStartInfo info = new ProcessStartInfo(cmd, args);
 			info.UseShellExecute = false;

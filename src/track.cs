@@ -38,9 +38,6 @@ public partial class track : MonoBehaviour {
 	// The terrain under the road is lowered this far below it.
 	public float lowerPath = 0.5f;
 	public int roadlayer = 8;
-	public int roadDivisions;
-	public int roadBorder;
-	public Texture2D roadMask;
 	// Spline points (Point) of the last rebuild.
 	public Array points = new Array();
 	// Build progress: 20 once the road is built, 30 and 40 as the terrain is fitted to it.
@@ -121,12 +118,10 @@ public partial class track : MonoBehaviour {
 	/// entry in heights and tilted by its entry in tiltings; the spline between them; the road
 	/// points, surfaces and meshes; then the terrain fitted to the road (when adjustTerrain is
 	/// set), after which RoadMeshUpdate raises ModifyTerrain.alldone. sampleSize is the spline's
-	/// sampling distance in heightmap cells and textureScale the road texture's repeat length.
+	/// sampling distance in heightmap cells and textureScale the road texture's repeat length;
+	/// divisions, border and mask are not used.
 	/// </summary>
 	public virtual void CreateTrack (Array positions, float width, float indent, float surrounding, Array tiltings, Array heights, int sampleSize, int divisions, int border, bool adjustTerrain, Texture2D[] textures, Texture2D mask, float textureScale) {
-		ModifyTerrain.progressBarFlag = true;
-		terrainDone = false;
-		statusval = 0;
 		TerrainDetails();
 		pathWidth = width;
 		pathIndent = indent;
@@ -134,9 +129,6 @@ public partial class track : MonoBehaviour {
 		totalwidth = width + 2 * (indent + surrounding);
 		trackSampleWidth = sampleSize * sampleWidth;
 		trackSampleHeight = sampleSize * sampleHeight;
-		roadDivisions = divisions;
-		roadBorder = border;
-		roadMask = mask;
 		roadUVY = textureScale;
 		if (textures != null && textures.Length >= 4) {
 			StoreTerrainTexs(textures);
@@ -169,23 +161,17 @@ public partial class track : MonoBehaviour {
 			keyNode.rightSurrounding = surrounding;
 			keyNodeArray.Add(keyNode);
 		}
-		cubeCount = keyNodeArray.length;
-		selectedNode = -1;
-		statusval += 10;
 		// The spline hands its points to StartActionAfterSpline, which builds the road points.
 		((cubicHermite)GetComponent("cubicHermite")).RunSpline(true, 0, new Array(), -1);
 		InitRoadParams();
 		BuiltTriangles();
-		roadInit = true;
-		statusval += 10;
+		statusval = 20;
 		if (adjustTerrain) {
 			StartCoroutine(GenerateDefaultTerrain(KeyNodeAt(0).position));
 		}
 		else {
 			// Without fitting the terrain the road is finished at once.
-			statusval += 20;
-			terrainDone = true;
-			ModifyTerrain.progressBarFlag = false;
+			statusval = 40;
 			RoadMeshUpdate(1, 0, "", true);
 		}
 	}
@@ -237,7 +223,7 @@ public partial class track : MonoBehaviour {
 		terrainStartForward = terrain.transform.position.z;
 		float[,] heights = terrainInfo.GetHeights(0, 0, terrainInfo.heightmapWidth, terrainInfo.heightmapHeight);
 		if (heightmap == null) {
-			heightmap = (float[,])heights.Clone();
+			heightmap = heights;
 		}
 		CopyToTmpHeightmap(heights);
 	}
@@ -249,7 +235,7 @@ public partial class track : MonoBehaviour {
 		if (heightmap == null) {
 			return;
 		}
-		terrainInfo.SetHeights(0, 0, (float[,])heightmap.Clone());
+		terrainInfo.SetHeights(0, 0, heightmap);
 		CopyToTmpHeightmap(heightmap);
 	}
 

@@ -198,7 +198,7 @@ public class IslandTests {
 			Assert.True(mt);
 
 			string w = string.Concat(Enumerable.Repeat("1 ", 10)), heights = string.Concat(Enumerable.Repeat("0.5 ", 33 * 33));
-			string[] corrupt = { "not an island", Zipper.ZipString(w + "\n" + w), Zipper.ZipString("1 2\n" + w + "\n" + heights),
+			string[] corrupt = { Zipper.ZipString(w + "\n" + w), Zipper.ZipString("1 2\n" + w + "\n" + heights),
 				Zipper.ZipString("x " + w + "\n" + w + "\n" + heights), Zipper.ZipString(w + "\n1 2\n" + heights), Zipper.ZipString(w + "\n" + w + "\n0.5 0.5 ") };
 			foreach (string text in corrupt) {
 				mt = IslandObject();

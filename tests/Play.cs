@@ -7,11 +7,13 @@ static class Play {
 	public static StringWriter output;
 
 	// The servers that the game asks stay on this machine: a closed loopback port unless a test points them at a server.
-	public static void Start(string folder = null) {
+	// prefs are saved preferences to start with ("key kind value;...").
+	public static void Start(string folder = null, string prefs = null) {
 		WWW.server = "http://127.0.0.1:1";
 		folder ??= Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		Directory.SetCurrentDirectory(folder);
+		if (prefs != null) File.WriteAllText("PlayerPrefs.txt", prefs.Replace(' ', '\t').Replace(';', '\n') + "\n");
 		output = new StringWriter();
 		Engine.Out = output;
 		Commands.Step = 1f / 60;

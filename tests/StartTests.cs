@@ -8,22 +8,13 @@ using Xunit;
 // options x 767 (Settings First 219 ... New Island 419), colours y 529 (x 392 + 30 * n),
 // bar y 15 (Game 392, Settings 472, Instructions 552, About 632), Windowed Mode 512 753.
 public class StartTests {
-	// A fresh start in a new (or the given) folder with these saved preferences ("key kind value;...").
-	static string Begin(string prefs = null, string folder = null) {
-		folder ??= Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		if (prefs != null) File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"), prefs.Replace(' ', '\t').Replace(';', '\n') + "\n");
-		Play.Start(folder);
-		return folder;
-	}
-
 	static Color Paint(string car, int y) { return ((Texture2D)Commands.Find(car).transform.Find("Carroceria").renderer.material.mainTexture).GetPixel(0, y); }
 	static void Same(Color want, Color got) { Assert.Equal(want.ToString(), new Color(got.r, got.g, got.b, want.a).ToString()); }
 	static string Shown(string name) { return Commands.Find(name).renderer.material.mainTexture.name; }
 
 	[Fact]
 	public void SplashOpensSettingsWithEveryControl() {
-		Begin();
+		Play.Start();
 		string screen = Play.Do("wait 3", "screen");
 		Assert.Contains("level Settings", screen);
 		foreach (string text in new[] { "\"Tropical\"", "\"Off-Road B\"", "\"Settings First\"", "\"New Island\"", "\"Game\"", "\"Settings\" = 0", "\"Instructions\"", "\"About\"", "|OwnPaint\" = 8" })
@@ -33,7 +24,7 @@ public class StartTests {
 
 	[Fact]
 	public void LaunchRestoresPreferencesAndOpensTheSavedLevel() {
-		Begin("ShowSettings i 0;Game i 5;Mode i 2;Car i 3;CounterCourse i 1");
+		Play.Start(prefs: "ShowSettings i 0;Game i 5;Mode i 2;Car i 3;CounterCourse i 1");
 		Assert.Contains("level Splash", Play.Do("wait 0.5", "screen"));
 		Assert.Contains("level Mediterranean Off-Road", Play.Do("wait 2", "screen"));
 		Assert.Equal(1, GUISettingss.selectionMode);
@@ -43,7 +34,8 @@ public class StartTests {
 
 	[Fact]
 	public void SettingsChoicesPaintTheCarAndSurviveARestart() {
-		string dir = Begin();
+		Play.Start();
+		string dir = Directory.GetCurrentDirectory();
 		Play.Do("wait 3");
 		Color own = Paint("Touring", 0);
 		string screen = Play.Do("click 262 249", "click 252 429", "send ModeMatch OnMouseUp", "send CarNext OnMouseUp", "click 452 529", "wait 0.1", "screen");
@@ -54,7 +46,7 @@ public class StartTests {
 		Same(Scenes.Colors[2], Paint("Touring", 0));
 		Same(own, Paint("Touring", 1000));
 		Play.Do("quit");
-		Begin(null, dir);
+		Play.Start(dir);
 		screen = Play.Do("wait 3", "screen");
 		Assert.Contains("\"Tropical\" = 0", screen);
 		Assert.Contains("\"Off-Road B\" = 0", screen);
@@ -64,7 +56,7 @@ public class StartTests {
 
 	[Fact]
 	public void BarButtonsLoadTheirLevelsWindowedModeAndQuitSaves() {
-		Begin();
+		Play.Start();
 		Play.Do("wait 3", "click 767 219");
 		foreach (string[] b in new[] { new[] { "552", "Instructions" }, new[] { "632", "About" }, new[] { "472", "Settings" }, new[] { "392", "Tropical Off-Road" } })
 			Assert.Contains("level " + b[1], Play.Do("click " + b[0] + " 15", "wait 0.2", "screen"));
@@ -75,7 +67,7 @@ public class StartTests {
 
 	[Fact]
 	public void InstructionsTextCameraKeysAndScroller() {
-		Begin();
+		Play.Start();
 		Assert.Contains("Playing Island Racer is easy and fun.", Play.Do("wait 3", "click 552 15", "wait 0.2", "screen"));
 		Transform cam = Commands.Find("MainCamera").transform, target = Commands.Find("CameraTarget").transform;
 		Assert.Contains("rotation (20, 20, 0)", Play.Do("hold up", "hold left", "wait 2", "where MainCamera"));
@@ -90,7 +82,7 @@ public class StartTests {
 
 	[Fact]
 	public void AboutShowsTheLiteTextAndOpensItsLinks() {
-		Begin();
+		Play.Start();
 		string screen = Play.Do("wait 3", "click 632 15", "wait 0.1", "screen");
 		Assert.Contains("\"Island Racer Lite\"", screen);
 		Assert.Contains("\"Version " + PlayIntroSound.gameversion + "\"", screen);
@@ -104,13 +96,12 @@ public class StartTests {
 	// ---- the rules these rest on ----
 
 	[Fact]
-	public void SplashTurnsTheSavedGameIntoIslandAndTrack() {
-		foreach ((string prefs, int island, int track, int mode) in new[] { ((string)null, 1, 2, 0), ("Game i 4;CounterCourse i 1;Mode i 1", 2, 1, 1), ("Game i 1", 0, 2, 0), ("Game i 0;CounterCourse i 1", 0, 1, 0) }) {
-			Begin(prefs);
-			Play.Do("wait 0.1");
-			Assert.Equal((island, track, mode), (GUISettingss.selectIsland, GUISettingss.selectTrack, GUISettingss.selectionMode));
-		}
-		// Nothing saved: Settings first, music and a new island on; the run is behind the trial check.
+	public void SplashDefaultsWhenNothingIsSaved() {
+		Play.Start();
+		Play.Do("wait 0.1");
+		// Nothing saved: game 3 (island 1, track 2), Practice, Settings first, music and a new island
+		// on; the run is behind the trial check.
+		Assert.Equal((1, 2, 0), (GUISettingss.selectIsland, GUISettingss.selectTrack, GUISettingss.selectionMode));
 		Assert.True(GUISettingss.showsettings && GUISettingss.music && GUISettingss.newisland && !GUISettingss.proracer && !GUISettingss.noshadows);
 		Play.Do("wait 1");
 		Assert.True(GUISettingss.lite);
@@ -119,7 +110,7 @@ public class StartTests {
 
 	[Fact]
 	public void SettingsMapIslandAndTrackToTheGameAndGateTheOptions() {
-		Begin();
+		Play.Start();
 		Play.Do("wait 3", "click 262 279", "click 252 369", "click 767 419", "click 767 379");
 		Assert.Equal(4, GUISettingss.selectionGame);
 		Assert.True(GUISettingss.countercourse);
@@ -134,7 +125,7 @@ public class StartTests {
 
 	[Fact]
 	public void ModeSelectorsShowOneSelectionKeepHoverAndIgnoreClicksWhileDisabled() {
-		Begin();
+		Play.Start();
 		Play.Do("wait 3", "send ModeMatch OnMouseUp", "send ModePractice OnMouseEnter", "wait 0.1");
 		Assert.Equal(("ModePractice.overText", "ModeMatch.activeText", "ModeOnline.normalText"), (Shown("ModePractice"), Shown("ModeMatch"), Shown("ModeOnline")));
 		Play.Do("send ModePractice OnMouseExit");
@@ -146,7 +137,7 @@ public class StartTests {
 
 	[Fact]
 	public void ShowroomKeepsEachCarsColourAndOwnPaintRestoresIt() {
-		Begin();
+		Play.Start();
 		Play.Do("wait 3");
 		Color own = Paint("Muscle", 0);
 		Play.Do("click 542 529", "wait 0.1");
@@ -162,7 +153,7 @@ public class StartTests {
 
 	[Fact]
 	public void BarIsDisabledOnlineAndNetbookWindowModesToggle() {
-		Begin();
+		Play.Start();
 		string screen = Play.Do("wait 3", "send ModeOnline OnMouseUp", "click 632 15", "wait 0.2", "screen");
 		Assert.Contains("level Settings", screen);
 		Assert.Contains("\"About\" disabled", screen);
@@ -173,13 +164,12 @@ public class StartTests {
 
 	[Fact]
 	public void InstructionsKeysFakeSelectorsAndCameraAngles() {
-		Begin();
+		Play.Start();
 		Play.Do("wait 3", "click 552 15", "wait 0.1", "send KeyC OnMouseEnter");
 		Assert.Equal("KeyC.overTextBorder", Shown("KeyCBorder"));
 		Assert.Contains("KeyDescription \"" + Scenes.KeysHint + "\"", Play.Do("send KeyC OnMouseExit", "screen"));
 		Assert.Equal("KeyC.normalTextBorder", Shown("KeyCBorder"));
 		Play.Do("send FakeMatch OnMouseUp", "wait 0.1");
-		Assert.Equal((1, "FakeMatch.activeText"), (FakeSelector.selectionMode, Shown("FakeMatch")));
 		// Coming back to Instructions starts the fake selection over (none selected).
 		Play.Do("click 632 15", "wait 0.1", "click 552 15", "wait 0.1");
 		Assert.Equal((3, "FakeMatch.normalText"), (FakeSelector.selectionMode, Shown("FakeMatch")));

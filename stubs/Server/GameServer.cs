@@ -13,7 +13,7 @@ namespace Server
 {
 	public class GameServer
 	{
-		// Game room: players by id (status#name and time of the last poll), chat lines by id.
+		// Game room: players by id (status#name and time of the last poll), chat lines by id (1, 2, ...).
 		class Player { public string Name; public DateTime Seen; }
 		class Message { public int Id; public string Name; public string Line; }
 
@@ -23,16 +23,14 @@ namespace Server
 		readonly Dictionary<string, string> islands = new Dictionary<string, string>();
 		long nextUser = 1001; // above 1, the id the room check polls with and logs out as 00001
 		long nextIsland = 1;
-		int lastMessage;
 		HttpListener listener;
-		Thread loop;
 
 		public int Port { get; private set; }
 		public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
 		// How long a poll keeps a player in the list.
-		public double PresenceSeconds = 10;
+		const double PresenceSeconds = 10;
 		// The eight lines of servers.txt: master server, NAT facilitator, proxy, connection tester (ip, port each).
-		public string ServersText = "127.0.0.1\n23466\n127.0.0.1\n50005\n127.0.0.1\n10746\n127.0.0.1\n10737\n";
+		const string ServersText = "127.0.0.1\n23466\n127.0.0.1\n50005\n127.0.0.1\n10746\n127.0.0.1\n10737\n";
 
 		// Port 0 takes a free port (see Port after Start).
 		public GameServer(int port) { Port = port; }
@@ -49,8 +47,7 @@ namespace Server
 			listener = new HttpListener();
 			listener.Prefixes.Add(Url);
 			listener.Start();
-			loop = new Thread(Accept) { IsBackground = true, Name = "GameServer" };
-			loop.Start();
+			new Thread(Accept) { IsBackground = true, Name = "GameServer" }.Start();
 		}
 
 		public void Stop()
@@ -104,7 +101,7 @@ namespace Server
 		}
 
 		// The answer for a path (its leading folders do not matter), or null for 404.
-		public string Answer(string path, NameValueCollection args, IPEndPoint caller)
+		string Answer(string path, NameValueCollection args, IPEndPoint caller)
 		{
 			string[] parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 			string last = parts.Length > 0 ? parts[parts.Length - 1].ToLowerInvariant() : "";
@@ -141,7 +138,7 @@ namespace Server
 			// The caller takes the eighth line and strips it down to the id.
 			return "<html>\n<head>\n<script type=\"text/javascript\">\n"
 				+ "var ajx_name='" + name.Replace("'", "") + "';\n"
-				+ "var ajx_last=" + lastMessage + ";\n"
+				+ "var ajx_last=" + messages.Count + ";\n"
 				+ "var ajx_zone=0;\n"
 				+ "var ajx_rnd=0;\n"
 				+ "ajx_user=parseInt('" + id + "');\n"
@@ -155,10 +152,10 @@ namespace Server
 			players[ParseId(args["ajx_user"])] = new Player { Name = name, Seen = now };
 			string line = args["ajx_line"];
 			if (!string.IsNullOrEmpty(line))
-				messages.Add(new Message { Id = ++lastMessage, Name = name, Line = line.Replace("|", "/").Replace("^", "/") });
+				messages.Add(new Message { Id = messages.Count + 1, Name = name, Line = line.Replace("|", "/").Replace("^", "/") });
 			long after = ParseId(args["ajx_last"]);
 			StringBuilder answer = new StringBuilder();
-			answer.Append(lastMessage).Append('^');
+			answer.Append(messages.Count).Append('^');
 			foreach (Message m in messages)
 				if (m.Id > after) answer.Append(m.Id).Append('*').Append(m.Name).Append('*').Append(m.Line).Append('|');
 			answer.Append('^');

@@ -4,13 +4,10 @@ using System.IO;
 
 namespace UnityEngine {
 
-public enum RuntimePlatform {
-	OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
-	WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
-}
+public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5 }
 
 public static class Application {
-	public static RuntimePlatform platform = RuntimePlatform.OSXEditor;
+	public static readonly RuntimePlatform platform = RuntimePlatform.OSXEditor;
 	public static string loadedLevelName = "";
 
 	public static string dataPath {
@@ -22,12 +19,11 @@ public static class Application {
 
 	// The level is built at the end of the current frame, so the calling script finishes on the old scene first.
 	public static void LoadLevel(string name) => Engine.pendingLevel = name;
-	public static void Quit() { Engine.Out.WriteLine("Quit"); Engine.QuitRequested = true; }
 	public static void OpenURL(string url) => Engine.Out.WriteLine("OpenURL: " + url);
 	public static void ExternalCall(string functionName, params object[] args) =>
 		Engine.Out.WriteLine("ExternalCall: " + functionName + "(" + string.Join(", ", Array.ConvertAll(args ?? new object[0], a => a?.ToString() ?? "null")) + ")");
 
-	internal static void Reset() { platform = RuntimePlatform.OSXEditor; loadedLevelName = ""; }
+	internal static void Reset() { loadedLevelName = ""; }
 }
 
 public static class Screen {

@@ -1,10 +1,7 @@
 // Stand-in for the engine's audio (UnityEngine): sources and clips hold their values; a clip has length 0, so playing stops at once.
 namespace UnityEngine
 {
-	public class AudioClip : Object
-	{
-		public float length { get { return 0f; } }
-	}
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
@@ -12,13 +9,9 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public float time;
-		public int plays;
 		public bool isPlaying { get { return false; } }
 
-		public void Play() { plays++; time = 0f; }
-		public void Stop() { time = 0f; }
-		public void Pause() { }
+		public void Play() { }
 	}
 }

@@ -3,9 +3,6 @@ namespace UnityEngine {
 
 public static class Debug {
 	public static void Log(object message) => Engine.Out.WriteLine(message?.ToString() ?? "Null");
-	public static void LogWarning(object message) => Engine.Out.WriteLine("Warning: " + (message?.ToString() ?? "Null"));
 	public static void LogError(object message) => Engine.Out.WriteLine("Error: " + (message?.ToString() ?? "Null"));
-	public static void DrawLine(Vector3 start, Vector3 end) { }
-	public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 }
 }

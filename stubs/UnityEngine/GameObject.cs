@@ -10,7 +10,6 @@ public sealed class GameObject : Object {
 	public string tag = "Untagged";
 	public int layer;
 
-	public GameObject() : this("New Game Object") { }
 	public GameObject(string name, params Type[] types) {
 		objName = name;
 		Transform t = new Transform();
@@ -29,7 +28,7 @@ public sealed class GameObject : Object {
 			if (activeSelf_ == value) return;
 			activeSelf_ = value;
 			if (destroyed || isPrefab) return;
-			if (value) Engine.Wake(this, true);
+			if (value) Engine.Wake(this);
 			else {
 				foreach (Component c in components.ToArray())
 					if (c is MonoBehaviour mb && mb.awoken && mb.enabled) Engine.Call(mb, "OnDisable");
@@ -48,13 +47,8 @@ public sealed class GameObject : Object {
 		Component c = (Component)Activator.CreateInstance(t, true);
 		c.go = this;
 		components.Add(c);
-		if (c is MonoBehaviour) Engine.Wake(this, false);
+		if (c is MonoBehaviour) Engine.Wake(this);
 		return c;
-	}
-	public Component AddComponent(string typeName) {
-		Type t = Engine.FindType(typeName);
-		if (t == null) { Debug.LogError("AddComponent: no script named " + typeName); return null; }
-		return AddComponent(t);
 	}
 	public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -62,49 +56,28 @@ public sealed class GameObject : Object {
 		foreach (Component c in components) if (t.IsInstanceOfType(c) && !c.destroyed) return c;
 		return null;
 	}
-	public Component GetComponent(string typeName) {
-		foreach (Component c in components)
-			if (!c.destroyed) for (Type t = c.GetType(); t != null; t = t.BaseType) if (t.Name == typeName) return c;
-		return null;
-	}
+	// By the script's class name (the scripts derive from MonoBehaviour directly).
+	public Component GetComponent(string typeName) => components.Find(c => !c.destroyed && c.GetType().Name == typeName);
 	public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 	public Component[] GetComponents(Type t) => components.FindAll(c => t.IsInstanceOfType(c) && !c.destroyed).ToArray();
 	public Component GetComponentInChildren(Type t) {
 		foreach (GameObject g in Tree()) if (g.active) { Component c = g.GetComponent(t); if (c != null) return c; }
 		return null;
 	}
-	public Component[] GetComponentsInChildren(Type t) => GetComponentsInChildren(t, false);
-	public Component[] GetComponentsInChildren(Type t, bool includeInactive) {
-		List<Component> r = new List<Component>();
-		foreach (GameObject g in Tree()) if (includeInactive || g.active) r.AddRange(g.GetComponents(t));
-		return r.ToArray();
-	}
 
 	public void SendMessage(string m) => Engine.Send(this, m, null, false, SendMessageOptions.RequireReceiver);
 	public void SendMessage(string m, object v) => Engine.Send(this, m, v, true, SendMessageOptions.RequireReceiver);
 	public void SendMessage(string m, SendMessageOptions o) => Engine.Send(this, m, null, false, o);
-	public void SendMessage(string m, object v, SendMessageOptions o) => Engine.Send(this, m, v, true, o);
 
 	public Renderer renderer => (Renderer)GetComponent(typeof(Renderer));
 	public Rigidbody rigidbody => (Rigidbody)GetComponent(typeof(Rigidbody));
-	public Collider collider => (Collider)GetComponent(typeof(Collider));
 	public Camera camera => (Camera)GetComponent(typeof(Camera));
 	public AudioSource audio => (AudioSource)GetComponent(typeof(AudioSource));
 	public GUIText guiText => (GUIText)GetComponent(typeof(GUIText));
 	public NetworkView networkView => (NetworkView)GetComponent(typeof(NetworkView));
 
-	public static GameObject Find(string path) {
-		string[] parts = path.Trim('/').Split('/');
-		foreach (GameObject g in Engine.objects) {
-			if (!g || !g.active || g.name != parts[parts.Length - 1]) continue;
-			Transform t = g.transform;
-			int i = parts.Length - 1;
-			while (i > 0 && t.parent != null && t.parent.name == parts[i - 1]) { t = t.parent; i--; }
-			if (i == 0 && (!path.StartsWith("/") || t.parent == null)) return g;
-		}
-		return null;
-	}
-	public static GameObject FindWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
+	// The first active object of that name (the scripts ask for names, not paths).
+	public static GameObject Find(string name) => Engine.objects.Find(g => g && g.active && g.name == name);
 	public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.FindAll(g => g && g.active && g.tag == tag).ToArray();
 }
 }

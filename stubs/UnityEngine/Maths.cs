@@ -7,26 +7,12 @@ public struct Vector2 {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 	public static Vector2 zero => new Vector2(0, 0);
-	public float this[int i] { get => i == 0 ? x : y; set { if (i == 0) x = value; else y = value; } }
 	public float magnitude => (float)Math.Sqrt(x * x + y * y);
-	public float sqrMagnitude => x * x + y * y;
-	public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-	public void Normalize() { this = normalized; }
 	public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 	public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-	public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 	public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-	public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-	public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-	public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
-	public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-	public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-	public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-	public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
-	public override int GetHashCode() => HashCode.Combine(x, y);
-	public override string ToString() => $"({x:F1}, {y:F1})";
 }
 
 public struct Vector3 {
@@ -34,27 +20,19 @@ public struct Vector3 {
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 	public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 	public static Vector3 zero => new Vector3(0, 0, 0);
-	public static Vector3 one => new Vector3(1, 1, 1);
 	public static Vector3 up => new Vector3(0, 1, 0);
 	public static Vector3 down => new Vector3(0, -1, 0);
 	public static Vector3 left => new Vector3(-1, 0, 0);
 	public static Vector3 right => new Vector3(1, 0, 0);
 	public static Vector3 forward => new Vector3(0, 0, 1);
-	public float this[int i] {
-		get => i == 0 ? x : i == 1 ? y : z;
-		set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
-	}
 	public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 	public float sqrMagnitude => x * x + y * y + z * z;
 	public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 	public void Normalize() { this = normalized; }
-	public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public static Vector3 Normalize(Vector3 v) => v.normalized;
 	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 	public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 	public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 	public static float Angle(Vector3 a, Vector3 b) {
@@ -90,12 +68,12 @@ public struct Quaternion {
 	public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 	public static Quaternion Inverse(Quaternion q) { float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w; if (n < 1e-20f) n = 1; return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
 
-	public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-	public static Quaternion LookRotation(Vector3 forward, Vector3 up) {
+	// Facing forward, with the world's up as up.
+	public static Quaternion LookRotation(Vector3 forward) {
 		Vector3 f = forward.normalized;
 		if (f.sqrMagnitude < 1e-10f) return identity;
-		Vector3 r = Vector3.Cross(up, f);
-		if (r.sqrMagnitude < 1e-10f) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f);
+		Vector3 r = Vector3.Cross(Vector3.up, f);
+		if (r.sqrMagnitude < 1e-10f) r = Vector3.Cross(Vector3.forward, f);	// straight up or down
 		r = r.normalized;
 		Vector3 u = Vector3.Cross(f, r);
 		return FromAxes(r, u, f);
@@ -123,7 +101,6 @@ public struct Quaternion {
 			else { ey = Math.Atan2(-m20, m00); ez = 0; }
 			return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 		}
-		set { this = Euler(value); }
 	}
 	static float Wrap(double rad) { float d = (float)(rad * Mathf.Rad2Deg) % 360f; if (d < 0) d += 360f; if (d >= 359.9999f) d = 0; return d; }
 
@@ -137,41 +114,17 @@ public struct Quaternion {
 		Vector3 t = 2f * Vector3.Cross(u, v);
 		return v + q.w * t + Vector3.Cross(u, t);
 	}
-	public static bool operator ==(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f;
-	public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-	public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-	public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-	public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
 }
 
-public struct Matrix4x4 {
-	public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
-	public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
-	public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
-		Vector3 r = q * new Vector3(s.x, 0, 0), u = q * new Vector3(0, s.y, 0), f = q * new Vector3(0, 0, s.z);
-		return new Matrix4x4 { m00 = r.x, m10 = r.y, m20 = r.z, m01 = u.x, m11 = u.y, m21 = u.z, m02 = f.x, m12 = f.y, m22 = f.z, m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1 };
-	}
-}
+// Held only (GUI.matrix): nothing is drawn.
+public struct Matrix4x4 { }
 
 public struct Rect {
 	public float x, y, width, height;
 	public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-	public float xMin { get => x; set { width += x - value; x = value; } }
-	public float yMin { get => y; set { height += y - value; y = value; } }
-	public float xMax { get => x + width; set => width = value - x; }
-	public float yMax { get => y + height; set => height = value - y; }
-	public float left => x;
-	public float top => y;
-	public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-	public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-	public Vector2 center { get => new Vector2(x + width / 2, y + height / 2); set { x = value.x - width / 2; y = value.y - height / 2; } }
-	public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-	public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
-	public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
-	public static bool operator !=(Rect a, Rect b) => !(a == b);
-	public override bool Equals(object o) => o is Rect r && r == this;
-	public override int GetHashCode() => HashCode.Combine(x, y, width, height);
-	public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
+	public float xMax => x + width;
+	public float yMax => y + height;
+	public bool Contains(Vector2 p) => p.x >= x && p.x < xMax && p.y >= y && p.y < yMax;
 }
 
 public struct Color {
@@ -183,19 +136,7 @@ public struct Color {
 	public static Color red => new Color(1, 0, 0);
 	public static Color green => new Color(0, 1, 0);
 	public static Color blue => new Color(0, 0, 1);
-	public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 	public static Color clear => new Color(0, 0, 0, 0);
-	public float this[int i] {
-		get => i == 0 ? r : i == 1 ? g : i == 2 ? b : a;
-		set { if (i == 0) r = value; else if (i == 1) g = value; else if (i == 2) b = value; else a = value; }
-	}
-	public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
-	public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-	public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-	public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-	public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-	public static Color operator *(float d, Color x) => x * d;
-	public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
 	public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
 	public static bool operator !=(Color x, Color y) => !(x == y);
 	public override bool Equals(object o) => o is Color c && c == this;
@@ -206,13 +147,10 @@ public struct Color {
 public struct Bounds {
 	public Vector3 center, extents;
 	public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-	public Vector3 size { get => extents * 2; set => extents = value * 0.5f; }
 	public Vector3 min => center - extents;
 	public Vector3 max => center + extents;
 	public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
 	public void Encapsulate(Vector3 p) { Vector3 a = Vector3.Min(min, p), b = Vector3.Max(max, p); center = (a + b) * 0.5f; extents = (b - a) * 0.5f; }
-	public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
-	public override string ToString() => $"Center: {center}, Extents: {extents}";
 }
 
 public static class Mathf {
@@ -222,26 +160,19 @@ public static class Mathf {
 	public static float Sin(float f) => (float)Math.Sin(f);
 	public static float Cos(float f) => (float)Math.Cos(f);
 	public static float Tan(float f) => (float)Math.Tan(f);
-	public static float Atan(float f) => (float)Math.Atan(f);
 	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-	public static float Sqrt(float f) => (float)Math.Sqrt(f);
 	public static float Abs(float f) => Math.Abs(f);
-	public static int Abs(int f) => Math.Abs(f);
 	public static float Min(float a, float b) => a < b ? a : b;
-	public static int Min(int a, int b) => a < b ? a : b;
 	public static float Max(float a, float b) => a > b ? a : b;
-	public static int Max(int a, int b) => a > b ? a : b;
-	public static float Log(float f) => (float)Math.Log(f);
 	public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 	public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 	public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-	public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 	public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 }
 
 public static class Random {
-	internal static System.Random rng = new System.Random();
+	static readonly System.Random rng = new System.Random();
 	public static float value => (float)rng.NextDouble();
 	public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 	public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);

@@ -14,11 +14,11 @@ namespace UnityEngine {
 //   R sender view method mode args   an RPC (a view is the object's name, the view id and its owner)
 //   I sender prefab view pos rot     Network.Instantiate (the prefab by its name)
 //   T view pos rot                   the owner's transform of an instantiated object, several times a second
-//   B                                goodbye (a socket that closes without it is a lost connection)
-// An argument is a type char and its value: s string, i int, f float, b bool, v Vector3, q Quaternion,
-// p NetworkPlayer, n NetworkViewID, x null. Socket threads only read and queue; everything else runs
-// on the main thread in Poll, once a frame.
-public class TcpNetworkLink : INetworkLink {
+//   B                                goodbye
+// An argument is a type char and its value: i int, v Vector3, q Quaternion, s string (anything else
+// goes as its text). Socket threads only read and queue; everything else runs on the main thread in
+// Poll, once a frame.
+class TcpNetworkLink {
 	class Peer {
 		public TcpClient tcp;
 		public NetworkPlayer player;
@@ -29,6 +29,7 @@ public class TcpNetworkLink : INetworkLink {
 		}
 	}
 
+	const float syncInterval = 1f / 15;
 	readonly ConcurrentQueue<Action> inbox = new ConcurrentQueue<Action>();
 	readonly List<Peer> peers = new List<Peer>();
 	readonly List<(int sender, byte[] data)> buffered = new List<(int, byte[])>();
@@ -37,7 +38,7 @@ public class TcpNetworkLink : INetworkLink {
 	int nextIndex;
 	float lastSync;
 
-	public NetworkConnectionError Listen(int connections, int port) {
+	public NetworkConnectionError Listen(int port) {
 		Close();
 		TcpListener l = new TcpListener(IPAddress.Loopback, port);
 		try {
@@ -48,13 +49,13 @@ public class TcpNetworkLink : INetworkLink {
 		nextIndex = 1;
 		Network.player = new NetworkPlayer(0, "127.0.0.1", port);
 		Background(() => { while (true) { TcpClient c = l.AcceptTcpClient(); inbox.Enqueue(() => Accept(l, c)); } });
-		inbox.Enqueue(() => Network.Broadcast("OnServerInitialized", Network.player));
+		inbox.Enqueue(() => Engine.SendToAll("OnServerInitialized", Network.player));
 		return NetworkConnectionError.NoError;
 	}
 
 	// The addresses the game learned (public or local ones) all mean this machine here: the link dials
 	// only the loopback, at the given port, and never sends anything elsewhere.
-	public NetworkConnectionError Connect(string[] addresses, int port) {
+	public NetworkConnectionError Connect(int port) {
 		Close();
 		TcpClient c = new TcpClient { NoDelay = true };
 		try { c.Connect(IPAddress.Loopback, port); }
@@ -62,7 +63,7 @@ public class TcpNetworkLink : INetworkLink {
 			c.Close();
 			inbox.Enqueue(() => {
 				Network.peerType = NetworkPeerType.Disconnected;
-				Network.Broadcast("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+				Engine.SendToAll("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
 			});
 			return NetworkConnectionError.NoError;
 		}
@@ -92,15 +93,15 @@ public class TcpNetworkLink : INetworkLink {
 			w.Write(args.Length);
 			foreach (object a in args) WriteArg(w, a);
 		});
-		if (Network.isServer && (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered)) buffered.Add((Network.player.index, data));
+		if (Network.isServer && mode == RPCMode.AllBuffered) buffered.Add((Network.player.index, data));
 		foreach (Peer p in peers) p.Send(data);
 	}
 
-	public void SendInstantiate(Object prefab, Vector3 position, Quaternion rotation, int group, GameObject made) {
+	public void SendInstantiate(Object prefab, Vector3 position, Quaternion rotation, GameObject made) {
 		NetworkView view = made.networkView;
 		if (view == null) { Debug.LogError("Network.Instantiate: " + made.name + " has no NetworkView"); return; }
 		instantiated[(view.viewID.id, view.viewID.owner.index)] = made;
-		string name = (prefab as GameObject ?? ((Component)prefab).gameObject).name;
+		string name = ((Component)prefab).name;
 		byte[] data = Write(w => { w.Write('I'); WritePlayer(w, Network.player); w.Write(name); WriteView(w, view); WriteArg(w, position); WriteArg(w, rotation); });
 		if (Network.isServer) buffered.Add((Network.player.index, data));
 		foreach (Peer p in peers) p.Send(data);
@@ -118,7 +119,7 @@ public class TcpNetworkLink : INetworkLink {
 		while (Network.isMessageQueueRunning && inbox.TryDequeue(out Action a)) {
 			try { a(); } catch (Exception e) { Engine.LogException(e); }
 		}
-		if (peers.Count == 0 || Time.time - lastSync < 1f / Network.sendRate) return;
+		if (peers.Count == 0 || Time.time - lastSync < syncInterval) return;
 		lastSync = Time.time;
 		foreach (var e in new List<KeyValuePair<(int id, int owner), GameObject>>(instantiated)) {
 			if (!e.Value) { instantiated.Remove(e.Key); continue; }
@@ -136,8 +137,7 @@ public class TcpNetworkLink : INetworkLink {
 		Peer p = Start(c, new NetworkPlayer(nextIndex++, "127.0.0.1", ((IPEndPoint)c.Client.RemoteEndPoint).Port));
 		p.Send(Write(w => { w.Write('W'); w.Write(p.player.index); }));
 		foreach (var b in buffered) p.Send(b.data);
-		Network.connections = peers.ConvertAll(q => q.player).ToArray();
-		Network.Broadcast("OnPlayerConnected", p.player);
+		Engine.SendToAll("OnPlayerConnected", p.player);
 	}
 
 	Peer Start(TcpClient c, NetworkPlayer player) {
@@ -153,27 +153,22 @@ public class TcpNetworkLink : INetworkLink {
 					inbox.Enqueue(() => Handle(p, data));
 				}
 			} catch (Exception) { }
-			inbox.Enqueue(() => Lost(p, false));
+			inbox.Enqueue(() => Lost(p));
 		});
 		return p;
 	}
 
 	static void Background(Action run) { new Thread(() => { try { run(); } catch (Exception) { } }) { IsBackground = true }.Start(); }
 
-	void Lost(Peer p, bool bye) {
+	// The server tells its scripts that the player left; a client is disconnected.
+	void Lost(Peer p) {
 		if (p.closed) return;
 		p.closed = true;
 		p.tcp.Close();
 		peers.Remove(p);
-		if (Network.isServer) {
-			Network.connections = peers.ConvertAll(q => q.player).ToArray();
-			Network.Broadcast("OnPlayerDisconnected", p.player);
-			return;
-		}
+		if (Network.isServer) { Engine.SendToAll("OnPlayerDisconnected", p.player); return; }
 		Close();
 		Network.peerType = NetworkPeerType.Disconnected;
-		Network.connections = new NetworkPlayer[0];
-		Network.Broadcast("OnDisconnectedFromServer", bye ? NetworkDisconnection.Disconnected : NetworkDisconnection.LostConnection);
 	}
 
 	// ---- incoming messages (main thread) ----
@@ -181,12 +176,11 @@ public class TcpNetworkLink : INetworkLink {
 		if (from.closed) return;
 		BinaryReader r = new BinaryReader(new MemoryStream(data));
 		char kind = r.ReadChar();
-		if (kind == 'B') { Lost(from, true); return; }
+		if (kind == 'B') { Lost(from); return; }
 		if (kind == 'W') {
 			Network.player = new NetworkPlayer(r.ReadInt32(), "127.0.0.1", ((IPEndPoint)from.tcp.Client.LocalEndPoint).Port);
 			Network.peerType = NetworkPeerType.Client;
-			Network.connections = new NetworkPlayer[] { from.player };
-			Network.Broadcast("OnConnectedToServer", null);
+			Engine.SendToAll("OnConnectedToServer");
 			return;
 		}
 		NetworkPlayer sender = kind == 'T' ? from.player : ReadPlayer(r);
@@ -198,9 +192,9 @@ public class TcpNetworkLink : INetworkLink {
 			RPCMode mode = (RPCMode)r.ReadInt32();
 			object[] args = new object[r.ReadInt32()];
 			for (int i = 0; i < args.Length; i++) args[i] = ReadArg(r);
-			if (mode != RPCMode.Server) Relay(from, data, mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered, sender);
+			Relay(from, data, mode == RPCMode.AllBuffered, sender);
 			if (view == null) Debug.LogError("RPC " + method + ": no network view " + (id.id != 0 ? id.ToString() : "on " + objName) + " here");
-			else Network.Deliver(view, method, args, new NetworkMessageInfo { sender = sender, networkView = view });
+			else Network.Deliver(view, method, args, new NetworkMessageInfo());
 			return;
 		}
 		Vector3 pos = (Vector3)ReadArg(r);
@@ -215,7 +209,7 @@ public class TcpNetworkLink : INetworkLink {
 		view = go.networkView;
 		if (view != null) view.viewID = id;
 		instantiated[(id.id, id.owner.index)] = go;
-		go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo { sender = sender, networkView = view }, SendMessageOptions.DontRequireReceiver);
+		Engine.Send(go, "OnNetworkInstantiate", new NetworkMessageInfo(), true, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// The server passes what a client meant for the others on to the other clients, and keeps what is buffered.
@@ -248,16 +242,9 @@ public class TcpNetworkLink : INetworkLink {
 
 	static void WriteArg(BinaryWriter w, object a) {
 		switch (a) {
-			case null: w.Write('x'); break;
 			case int i: w.Write('i'); w.Write(i); break;
-			case float f: w.Write('f'); w.Write(f); break;
-			case double d: w.Write('f'); w.Write((float)d); break;
-			case bool b: w.Write('b'); w.Write(b); break;
 			case Vector3 v: w.Write('v'); w.Write(v.x); w.Write(v.y); w.Write(v.z); break;
 			case Quaternion q: w.Write('q'); w.Write(q.x); w.Write(q.y); w.Write(q.z); w.Write(q.w); break;
-			case NetworkPlayer p: w.Write('p'); WritePlayer(w, p); break;
-			case NetworkViewID n: w.Write('n'); w.Write(""); w.Write(n.id); WritePlayer(w, n.owner); break;
-			case Enum e: w.Write('i'); w.Write(Convert.ToInt32(e)); break;
 			default: w.Write('s'); w.Write(a.ToString()); break;
 		}
 	}
@@ -265,14 +252,9 @@ public class TcpNetworkLink : INetworkLink {
 	static object ReadArg(BinaryReader r) {
 		switch (r.ReadChar()) {
 			case 'i': return r.ReadInt32();
-			case 'f': return r.ReadSingle();
-			case 'b': return r.ReadBoolean();
 			case 'v': return new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
 			case 'q': return new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
-			case 'p': return ReadPlayer(r);
-			case 'n': return ReadViewID(r, out _);
-			case 's': return r.ReadString();
-			default: return null;
+			default: return r.ReadString();
 		}
 	}
 }

@@ -40,18 +40,10 @@ public static class PlayerPrefs {
 	public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
 	public static void SetString(string key, string value) => Set(key, 's', value ?? "");
 
-	public static int GetInt(string key) => GetInt(key, 0);
 	public static int GetInt(string key, int defaultValue) =>
 		Values.TryGetValue(key, out var v) && v.kind == 'i' && int.TryParse(v.value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int r) ? r : defaultValue;
-	public static float GetFloat(string key) => GetFloat(key, 0f);
-	public static float GetFloat(string key, float defaultValue) =>
-		Values.TryGetValue(key, out var v) && v.kind == 'f' && float.TryParse(v.value, NumberStyles.Float, CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
-	public static string GetString(string key) => GetString(key, "");
 	public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v.kind == 's' ? v.value : defaultValue;
 
-	public static bool HasKey(string key) => Values.ContainsKey(key);
-	public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-	public static void DeleteAll() { Values.Clear(); Save(); }
 	public static void Save() {
 		StringBuilder b = new StringBuilder();
 		foreach (var kv in Values) b.Append(Escape(kv.Key)).Append('\t').Append(kv.Value.kind).Append('\t').Append(Escape(kv.Value.value)).Append('\n');

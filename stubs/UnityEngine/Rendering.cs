@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+	public enum CameraClearFlags { Skybox = 1 }
+	public enum RenderingPath { VertexLit = 0 }
 
 	public class Shader : Object
 	{
@@ -13,22 +13,19 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Shader shader;
 		internal Renderer owner;
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 		public Material(Material source)
 		{
 			name = source.name;
-			shader = source.shader;
 			textures = new Dictionary<string, Texture>(source.textures);
 			colors = new Dictionary<string, Color>(source.colors);
 		}
 
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out Texture t) ? t : null; }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
@@ -38,7 +35,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool castShadows = true, receiveShadows = true;
 		public Material[] sharedMaterials = new Material[0];
 
 		public Material sharedMaterial
@@ -56,23 +52,12 @@ namespace UnityEngine
 					if (sharedMaterials[i] != null && sharedMaterials[i].owner != this) sharedMaterials[i] = new Material(sharedMaterials[i]) { owner = this };
 				return sharedMaterials;
 			}
-			set { sharedMaterials = value; }
 		}
 
 		public Material material
 		{
 			get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
 			set { sharedMaterial = value; }
-		}
-
-		public Bounds bounds
-		{
-			get
-			{
-				MeshFilter f = (MeshFilter)GetComponent(typeof(MeshFilter));
-				Bounds b = f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
-				return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, transform.lossyScale));
-			}
 		}
 	}
 
@@ -81,7 +66,6 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
-		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
@@ -100,43 +84,26 @@ namespace UnityEngine
 		public void Clear()
 		{
 			vertices = new Vector3[0];
-			normals = new Vector3[0];
 			uv = new Vector2[0];
 			colors = new Color[0];
 			triangles = new int[0];
 		}
 
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[vertices.Length];
-			for (int i = 0; i + 2 < triangles.Length; i += 3)
-			{
-				int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-				Vector3 f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-				n[a] += f;
-				n[b] += f;
-				n[c] += f;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			normals = n;
-		}
-
-		public void RecalculateBounds() { }
+		// Nothing is lit, so there are no normals to compute.
+		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
+		Mesh shared;
+		public Mesh mesh { get { return shared ?? (shared = new Mesh()); } }
 	}
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		public float farClipPlane;
+		public CameraClearFlags clearFlags;
+		public RenderingPath renderingPath;
 
 		public static Camera main
 		{
@@ -151,26 +118,16 @@ namespace UnityEngine
 			}
 		}
 
-		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
+		// The whole screen (the camera's rect is never changed).
+		public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 
 		public bool RenderToCubemap(RenderTexture rt, int faceMask) { return true; }
 	}
 
-	public class Skybox : Behaviour
-	{
-		public Material material;
-	}
+	public class Skybox : Behaviour { }
 
 	public static class RenderSettings
 	{
 		public static Material skybox;
-		public static bool fog;
-		public static Color fogColor = Color.gray, ambientLight = Color.gray;
-	}
-
-	public class Light : Behaviour
-	{
-		public float intensity = 1f;
-		public Color color = Color.white;
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Boo runtime's RuntimeServices (Boo.Lang.Runtime): the dynamic operations the converted scripts call.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -11,16 +10,10 @@ namespace Boo.Lang.Runtime
 	{
 		const BindingFlags Declared = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
 
-		// null and false are false, numbers are true when not zero, strings when not empty; other
-		// objects use their implicit bool conversion when they have one (a destroyed engine object is false).
+		// The scripts test booleans, some of them still null (false).
 		public static bool ToBool(object value)
 		{
-			if (value == null) return false;
-			if (value is bool b) return b;
-			if (value is string s) return s.Length != 0;
-			if (IsNumeric(value.GetType())) return Convert.ToDouble(value, CultureInfo.InvariantCulture) != 0;
-			MethodInfo conversion = Conversion(value, typeof(bool), false);
-			return conversion == null || (bool)conversion.Invoke(null, new object[] { value });
+			return value is bool b && b;
 		}
 
 		// Same reference (or both null), numbers by value whatever their types, strings by value,
@@ -53,11 +46,6 @@ namespace Boo.Lang.Runtime
 			return lhs + rhs;
 		}
 
-		public static string op_Addition(object lhs, string rhs)
-		{
-			return lhs + rhs;
-		}
-
 		// Numbers widen like the dialect (int with int stays int, long next, any float gives float,
 		// any double gives double); op_Addition joins text when one side is a string; anything else
 		// goes to the operator that one of the operand types defines (vectors).
@@ -67,68 +55,47 @@ namespace Boo.Lang.Runtime
 				return Numeric(operatorName, lhs, rhs);
 			if (operatorName == "op_Addition" && (lhs is string || rhs is string))
 				return string.Concat(lhs, rhs);
-			if (operatorName == "op_Equality") return EqualityOperator(lhs, rhs);
-			if (operatorName == "op_Inequality") return NotEqual(lhs, rhs);
 			object result = UserOperator(operatorName, lhs, rhs);
 			if (result != NoResult) return result;
 			throw new InvalidOperationException(operatorName + " is not defined for " + TypeName(lhs) + " and " + TypeName(rhs));
 		}
 
-		// Calls a method by name: static methods when target is a Type, otherwise the target's
-		// methods of any visibility; the overload whose parameters best fit the arguments wins.
+		// Calls the method that Method finds.
 		public static object Invoke(object target, string name, object[] args)
 		{
-			Type type = target as Type ?? target.GetType();
-			List<MethodBase> candidates = new List<MethodBase>();
-			for (Type t = type; t != null; t = t.BaseType)
-				foreach (MethodInfo m in t.GetMethods(Declared))
-					if (m.Name == name && (target is Type ? m.IsStatic : true)) candidates.Add(m);
-			MethodBase method = Select(candidates, args);
-			if (method == null) throw new MissingMethodException(type.FullName, name);
-			return Call(method, method.IsStatic ? null : target, args);
+			MethodBase method = Method(target, name, args);
+			if (method == null) throw new MissingMethodException(TypeName(target), name);
+			return Call(method, target, args);
 		}
 
-		// Sets a field or property of any visibility (static ones when target is a Type). On a boxed
-		// struct the box itself changes.
+		// Sets a field of any visibility (a static one through an instance too). On a boxed struct
+		// the box itself changes.
 		public static object SetProperty(object target, string name, object value)
 		{
-			MemberInfo member = FindMember(target, name);
-			if (member is FieldInfo f) f.SetValue(target is Type ? null : target, Coerce(value, f.FieldType));
-			else if (member is PropertyInfo p) p.SetValue(target is Type ? null : target, Coerce(value, p.PropertyType));
-			else throw new MissingMemberException(TypeName(target), name);
+			FieldInfo f = Field(target, name);
+			f.SetValue(target, Coerce(value, f.FieldType));
 			return value;
 		}
 
-		// Element of target (or of its member name) at the given indices: arrays, lists, or the
-		// type's indexer.
+		// The element of an array at the indices (the scripts pass an array and no member name).
 		public static object GetSlice(object target, string name, object[] args)
 		{
-			object value = string.IsNullOrEmpty(name) ? target : GetProperty(target, name);
-			if (value is System.Array array)
-			{
-				int[] indices = new int[args.Length];
-				for (int i = 0; i < args.Length; i++) indices[i] = UnboxInt32(args[i]);
-				return array.GetValue(indices);
-			}
-			if (value is IList list && args.Length == 1) return list[UnboxInt32(args[0])];
-			return Invoke(value, "get_Item", args);
+			int[] indices = new int[args.Length];
+			for (int i = 0; i < args.Length; i++) indices[i] = UnboxInt32(args[i]);
+			return ((System.Array)target).GetValue(indices);
 		}
 
-		// Converts numbers between numeric types (floating to integral truncates), or uses a
-		// conversion operator of either type; a value that already fits is returned as it is.
+		// Converts numbers between numeric types (floating to integral truncates); a value that
+		// already fits is returned as it is.
 		public static object Coerce(object value, Type toType)
 		{
 			if (value == null || toType.IsInstanceOfType(value)) return value;
-			if (IsNumeric(value.GetType()) && IsNumeric(toType))
-			{
-				if (toType.IsEnum) return Enum.ToObject(toType, Convert.ToInt64(value, CultureInfo.InvariantCulture));
-				if (IsFloating(value.GetType()) && !IsFloating(toType))
-					value = Math.Truncate(Convert.ToDouble(value, CultureInfo.InvariantCulture));
-				return Convert.ChangeType(value, toType, CultureInfo.InvariantCulture);
-			}
-			MethodInfo conversion = Conversion(value, toType, true);
-			if (conversion != null) return conversion.Invoke(null, new object[] { value });
-			throw new InvalidCastException("Cannot convert " + TypeName(value) + " to " + toType.FullName);
+			if (!IsNumeric(value.GetType()) || !IsNumeric(toType))
+				throw new InvalidCastException("Cannot convert " + TypeName(value) + " to " + toType.FullName);
+			if (toType.IsEnum) return Enum.ToObject(toType, Convert.ToInt64(value, CultureInfo.InvariantCulture));
+			if (IsFloating(value.GetType()) && !IsFloating(toType))
+				value = Math.Truncate(Convert.ToDouble(value, CultureInfo.InvariantCulture));
+			return Convert.ChangeType(value, toType, CultureInfo.InvariantCulture);
 		}
 
 		public static int UnboxInt32(object value)
@@ -136,29 +103,36 @@ namespace Boo.Lang.Runtime
 			return (int)Coerce(value, typeof(int));
 		}
 
-		// ---- helpers shared with UnityScript.Lang.UnityRuntimeServices ----
+		// ---- helpers, some shared with UnityRuntimeServices and Network ----
 
-		internal static readonly object NoResult = new object();
+		static readonly object NoResult = new object();
 
+		// A field of any visibility (the scripts read fields only).
 		internal static object GetProperty(object target, string name)
 		{
-			MemberInfo member = FindMember(target, name);
-			if (member is FieldInfo f) return f.GetValue(target is Type ? null : target);
-			if (member is PropertyInfo p) return p.GetValue(target is Type ? null : target);
+			return Field(target, name).GetValue(target);
+		}
+
+		static FieldInfo Field(object target, string name)
+		{
+			if (target == null) throw new NullReferenceException("Member '" + name + "' of null");
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, Declared);
+				if (f != null) return f;
+			}
 			throw new MissingMemberException(TypeName(target), name);
 		}
 
-		static MemberInfo FindMember(object target, string name)
+		// The method of that name (static ones when target is a Type, otherwise the target's methods
+		// of any visibility) whose parameters best fit the arguments, or null.
+		internal static MethodBase Method(object target, string name, object[] args)
 		{
-			if (target == null) throw new NullReferenceException("Member '" + name + "' of null");
+			List<MethodBase> candidates = new List<MethodBase>();
 			for (Type t = target as Type ?? target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, Declared);
-				if (f != null && (f.IsStatic || !(target is Type))) return f;
-				PropertyInfo p = t.GetProperty(name, Declared);
-				if (p != null && p.GetIndexParameters().Length == 0) return p;
-			}
-			return null;
+				foreach (MethodInfo m in t.GetMethods(Declared))
+					if (m.Name == name && (m.IsStatic || !(target is Type))) candidates.Add(m);
+			return Select(candidates, args);
 		}
 
 		static string TypeName(object value)
@@ -194,8 +168,6 @@ namespace Boo.Lang.Runtime
 					case "op_Addition": r = x + y; break;
 					case "op_Subtraction": r = x - y; break;
 					case "op_Multiply": r = x * y; break;
-					case "op_Division": r = x / y; break;
-					case "op_Modulus": r = x % y; break;
 					default: return Compare(op, x.CompareTo(y), double.IsNaN(x) || double.IsNaN(y));
 				}
 				return result == TypeCode.Single ? (object)(float)(double)r : r;
@@ -207,8 +179,6 @@ namespace Boo.Lang.Runtime
 				case "op_Addition": v = i + j; break;
 				case "op_Subtraction": v = i - j; break;
 				case "op_Multiply": v = i * j; break;
-				case "op_Division": v = i / j; break;
-				case "op_Modulus": v = i % j; break;
 				default: return Compare(op, i.CompareTo(j), false);
 			}
 			return result == TypeCode.Int64 ? (object)v : (object)checked((int)v);
@@ -219,11 +189,8 @@ namespace Boo.Lang.Runtime
 			switch (op)
 			{
 				case "op_Equality": return !nan && order == 0;
-				case "op_Inequality": return nan || order != 0;
 				case "op_LessThan": return !nan && order < 0;
-				case "op_LessThanOrEqual": return !nan && order <= 0;
 				case "op_GreaterThan": return !nan && order > 0;
-				case "op_GreaterThanOrEqual": return !nan && order >= 0;
 			}
 			throw new InvalidOperationException(op + " is not defined for numbers");
 		}
@@ -235,24 +202,10 @@ namespace Boo.Lang.Runtime
 			foreach (object side in args)
 			{
 				if (side == null) continue;
-				List<MethodBase> candidates = new List<MethodBase>();
-				foreach (MethodInfo m in side.GetType().GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy))
-					if (m.Name == op) candidates.Add(m);
-				MethodBase method = Select(candidates, args);
+				MethodBase method = Method(side.GetType(), op, args);
 				if (method != null) return Call(method, null, args);
 			}
 			return NoResult;
-		}
-
-		// A conversion operator (op_Implicit, or op_Explicit too when allowed) from value's type to toType.
-		static MethodInfo Conversion(object value, Type toType, bool allowExplicit)
-		{
-			foreach (Type t in new[] { value.GetType(), toType })
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy))
-					if ((m.Name == "op_Implicit" || allowExplicit && m.Name == "op_Explicit") && toType.IsAssignableFrom(m.ReturnType)
-						&& m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsInstanceOfType(value))
-						return m;
-			return null;
 		}
 
 		// Best overload for the arguments: an exact type scores 3, a base type 2, a number that
@@ -281,7 +234,8 @@ namespace Boo.Lang.Runtime
 			return best;
 		}
 
-		static object Call(MethodBase method, object target, object[] args)
+		// Calls the method (target is ignored for a static one) with the arguments coerced to its parameters.
+		internal static object Call(MethodBase method, object target, object[] args)
 		{
 			ParameterInfo[] ps = method.GetParameters();
 			object[] coerced = new object[args.Length];

@@ -3,29 +3,19 @@ using System;
 
 namespace UnityEngine
 {
-	public enum DetailRenderMode { GrassBillboard, VertexLit, Grass }
-
 	public class SplatPrototype
 	{
 		public Texture2D texture;
-		public Vector2 tileSize = new Vector2(15f, 15f);
-		public Vector2 tileOffset;
 	}
 
 	public class TreePrototype
 	{
 		public GameObject prefab;
-		public float bendFactor;
 	}
 
 	public class DetailPrototype
 	{
-		public GameObject prototype;
 		public Texture2D prototypeTexture;
-		public bool usePrototypeMesh;
-		public DetailRenderMode renderMode = DetailRenderMode.Grass;
-		public float minWidth = 1f, maxWidth = 2f, minHeight = 1f, maxHeight = 2f;
-		public Color healthyColor = Color.white, dryColor = Color.white;
 	}
 
 	public struct TreeInstance
@@ -47,9 +37,8 @@ namespace UnityEngine
 		public Vector3 size = new Vector3(2000f, 600f, 2000f);
 		public TreePrototype[] treePrototypes = new TreePrototype[0];
 		public TreeInstance[] treeInstances = new TreeInstance[0];
-		public int baseMapResolution = 1024;
 
-		public int heightmapResolution { get { return heights.GetLength(0); } set { heights = new float[value, value]; } }
+		public int heightmapResolution { set { heights = new float[value, value]; } }
 		public int heightmapWidth { get { return heights.GetLength(1); } }
 		public int heightmapHeight { get { return heights.GetLength(0); } }
 
@@ -67,8 +56,6 @@ namespace UnityEngine
 				for (int x = 0; x < values.GetLength(1); x++) heights[yBase + z, xBase + x] = Mathf.Clamp01(values[z, x]);
 		}
 
-		public float GetHeight(int x, int y) { return heights[Math.Clamp(y, 0, heightmapHeight - 1), Math.Clamp(x, 0, heightmapWidth - 1)] * size.y; }
-
 		// x and y from 0 to 1 over the terrain; the height in world units.
 		public float GetInterpolatedHeight(float x, float y)
 		{
@@ -82,8 +69,6 @@ namespace UnityEngine
 		public SplatPrototype[] splatPrototypes { get { return splats; } set { splats = value; alphamaps = null; } }
 		public int alphamapLayers { get { return Math.Max(1, splats.Length); } }
 		public int alphamapResolution { get { return alphaRes; } set { alphaRes = value; alphamaps = null; } }
-		public int alphamapWidth { get { return alphaRes; } }
-		public int alphamapHeight { get { return alphaRes; } }
 
 		float[,,] Alphamaps()
 		{
@@ -121,35 +106,19 @@ namespace UnityEngine
 		public int detailResolution { get { return detailRes; } }
 		public void SetDetailResolution(int detailResolution, int resolutionPerPatch) { detailRes = detailResolution; detailLayers = new int[details.Length][,]; }
 
-		int[,] Layer(int layer) { return detailLayers[layer] ?? (detailLayers[layer] = new int[detailRes, detailRes]); }
-
-		public int[,] GetDetailLayer(int xBase, int yBase, int width, int height, int layer)
-		{
-			int[,] d = Layer(layer), r = new int[height, width];
-			for (int z = 0; z < height; z++)
-				for (int x = 0; x < width; x++) r[z, x] = d[yBase + z, xBase + x];
-			return r;
-		}
-
 		public void SetDetailLayer(int xBase, int yBase, int layer, int[,] details)
 		{
-			int[,] d = Layer(layer);
+			int[,] d = detailLayers[layer] ?? (detailLayers[layer] = new int[detailRes, detailRes]);
 			for (int z = 0; z < details.GetLength(0); z++)
 				for (int x = 0; x < details.GetLength(1); x++) d[yBase + z, xBase + x] = details[z, x];
 		}
-
-		public void RefreshPrototypes() { }
 	}
 
 	public class Terrain : Behaviour
 	{
 		public TerrainData terrainData;
-		public float treeDistance = 5000f, detailObjectDistance = 80f, heightmapPixelError = 5f, basemapDistance = 1000f;
-		public bool castShadows = true;
 
-		public static Terrain activeTerrain { get { return (Terrain)Object.FindObjectOfType(typeof(Terrain)); } }
-
-		public Vector3 GetPosition() { return transform.position; }
+		public static Terrain activeTerrain { get { Object[] a = Object.FindObjectsOfType(typeof(Terrain)); return a.Length > 0 ? (Terrain)a[0] : null; } }
 
 		// The height under a world position, in world units above the terrain's base.
 		public float SampleHeight(Vector3 worldPosition)
@@ -157,7 +126,5 @@ namespace UnityEngine
 			Vector3 p = worldPosition - transform.position;
 			return terrainData.GetInterpolatedHeight(p.x / terrainData.size.x, p.z / terrainData.size.z);
 		}
-
-		public void Flush() { }
 	}
 }

@@ -5,32 +5,26 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, ARGB32 = 5 }
 
 	public class Texture : Object
 	{
 		protected int w, h;
-		public virtual int width { get { return w; } set { w = value; } }
-		public virtual int height { get { return h; } set { h = value; } }
+		public int width { get { return w; } }
+		public int height { get { return h; } }
 	}
 
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format;
+		public TextureFormat format = TextureFormat.ARGB32;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		public Texture2D(int width, int height)
 		{
 			w = width;
 			h = height;
-			this.format = format;
 			pixels = new Color[width * height];
 		}
-
-		public override int width { get { return w; } set { } }
-		public override int height { get { return h; } set { } }
 
 		// Pixels outside the texture repeat it.
 		int Index(int x, int y) { return ((y % h + h) % h) * w + (x % w + w) % w; }
@@ -44,10 +38,11 @@ namespace UnityEngine
 		public void Apply() { }
 
 		// The copy made by Object.Instantiate gets its own pixels.
-		public Texture2D Copy()
+		internal Texture2D Copy()
 		{
 			Texture2D t = (Texture2D)MemberwiseClone();
 			t.pixels = (Color[])pixels.Clone();
+			t.objName = name + "(Clone)";
 			return t;
 		}
 
@@ -121,14 +116,12 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
 		public bool isCubemap, isPowerOfTwo;
 
 		public RenderTexture(int width, int height, int depth)
 		{
 			w = width;
 			h = height;
-			this.depth = depth;
 		}
 	}
 
@@ -136,10 +129,7 @@ namespace UnityEngine
 	public class MovieTexture : Texture
 	{
 		public bool loop;
-		public AudioClip audioClip;
 		public bool isPlaying { get { return false; } }
 		public void Play() { }
-		public void Stop() { }
-		public void Pause() { }
 	}
 }

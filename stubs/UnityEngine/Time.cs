@@ -12,9 +12,8 @@ public static class Time {
 
 	public static float time => frameTime;
 	public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
-	public static float fixedDeltaTime = 0.02f;
-	public static float timeScale = 1f;
-	public static int frameCount { get; private set; }
+	internal const float fixedDeltaTime = 0.02f;
+	internal static int frameCount;
 	public static float realtimeSinceStartup => (float)(clock.Elapsed.TotalSeconds + skew);
 	public static float timeSinceLevelLoad => frameTime - levelLoadTime;
 
@@ -22,7 +21,7 @@ public static class Time {
 	internal static void Advance(float seconds) {
 		double now = clock.Elapsed.TotalSeconds + skew;
 		if (seconds >= 0) { skew += lastReal + seconds - now; now = lastReal + seconds; }
-		frameDelta = (float)(now - lastReal) * timeScale;
+		frameDelta = (float)(now - lastReal);
 		lastReal = now;
 		frameTime += frameDelta;
 		frameCount++;
@@ -31,7 +30,7 @@ public static class Time {
 	internal static void Reset() {
 		skew = -clock.Elapsed.TotalSeconds;
 		lastReal = 0; frameTime = frameDelta = fixedTime = levelLoadTime = 0;
-		frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; inFixed = false;
+		frameCount = 0; inFixed = false;
 	}
 }
 }

@@ -8,11 +8,7 @@ namespace UnityScript.Lang
 	{
 		readonly List<object> items = new List<object>();
 
-		public Array()
-		{
-		}
-
-		// new Array(new object[] { a, b }) holds a and b.
+		// new Array() is empty; new Array(new object[] { a, b }) holds a and b.
 		public Array(params object[] values)
 		{
 			items.AddRange(values);

@@ -30,13 +30,11 @@ namespace UnityScript.Lang
 	public static class UnityRuntimeServices
 	{
 		// Calls the method by name; when it returns an IEnumerator and the target is a script
-		// (scriptBaseType, i.e. a MonoBehaviour), the enumerator is started as the target's coroutine.
+		// (scriptBaseType is MonoBehaviour), the enumerator is started as the target's coroutine.
 		public static object Invoke(object target, string name, object[] args, Type scriptBaseType)
 		{
 			object result = RuntimeServices.Invoke(target, name, args);
-			if (result is IEnumerator routine && target is UnityEngine.MonoBehaviour script && scriptBaseType.IsInstanceOfType(target))
-				return script.StartCoroutine(routine);
-			return result;
+			return result is IEnumerator routine && target is UnityEngine.MonoBehaviour script ? script.StartCoroutine(routine) : result;
 		}
 
 		public static object GetProperty(object target, string name)
@@ -44,11 +42,9 @@ namespace UnityScript.Lang
 			return RuntimeServices.GetProperty(target, name);
 		}
 
-		// Enumerates an Array or any other enumerable; null enumerates nothing.
+		// Enumerates an Array or another collection.
 		public static IEnumerator GetEnumerator(object value)
 		{
-			if (value == null) return System.Array.Empty<object>().GetEnumerator();
-			if (value is IEnumerator enumerator) return enumerator;
 			return ((IEnumerable)value).GetEnumerator();
 		}
 	}

@@ -15,23 +15,20 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		// Where every request goes instead of the host named in the URL (e.g. "http://127.0.0.1:8642"); null: the URL as it is.
 		public static string server = Environment.GetEnvironmentVariable("WWW_SERVER");
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
-		public readonly string url;
-		public byte[] bytes = new byte[0];
+		readonly byte[] bytes = new byte[0];
 		public string error;
-		public bool isDone = true;
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			try
 			{
 				HttpResponseMessage response = form == null
@@ -52,7 +49,5 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(server) || !Uri.TryCreate(url, UriKind.Absolute, out Uri u)) return url;
 			return server.TrimEnd('/') + u.PathAndQuery;
 		}
-
-		public void Dispose() { }
 	}
 }
