@@ -200,7 +200,7 @@ Application.OpenURL("http://www.quabetix.com/Blog/index.html");
  /// lowercased email.
  /// </summary>
  public static string generatePassword(string email, string kind) {
-	byte[] hash = System.Security.Cryptography.SHA256.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes("IslandRacer|" + kind + "|" + email.ToLowerInvariant()));
+	byte[] hash = System.Security.Cryptography.SHA256.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes("key|" + kind + "|" + email.ToLowerInvariant()));
 	return BitConverter.ToString(hash).Replace("-", String.Empty).Substring(0, 32);
 }
 
