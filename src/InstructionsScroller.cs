@@ -16,9 +16,11 @@ public class InstructionsScroller : MonoBehaviour {
 	}
 
 	public virtual void OnMouseUp () {
-		// selectCar moves by addition, and the cylinder turns one degree per step of the same
-		// amount.
+		// selectCar moves by addition and, as in CarSelector, jumps to the far end when it leaves
+		// the cars; the cylinder turns one degree per step of the same amount.
 		GUISettingss.selectCar+=addition;
+		if (GUISettingss.selectCar<0) GUISettingss.selectCar = GUISettingss.Car.Length-1;
+		if (GUISettingss.selectCar>GUISettingss.Car.Length-1) GUISettingss.selectCar = 0;
 		StartCoroutine_Auto(RotateCylinder());
 		// Restore the normal texture when the mouse is released
 		renderer.material.SetTexture("_MainTex", normalText);

@@ -78,6 +78,9 @@ public class StartTests {
 		Assert.Contains("KeyDescription \"Letter C: toggles between three different cameras\"", screen);
 		Assert.Contains("rotation (0, 30, 0)", Play.Do("send ScrollRight OnMouseUp", "wait 1", "where Cylinder"));
 		Assert.Contains("rotation (0, 0, 0)", Play.Do("send ScrollLeft OnMouseUp", "wait 1", "where Cylinder"));
+		// A click keeps the car index within the cars: Settings then shows a car.
+		Assert.DoesNotContain("Exception", Play.Do("send ScrollLeft OnMouseUp", "wait 1", "click 472 15", "wait 0.2"));
+		Assert.InRange(GUISettingss.selectCar, 0, GUISettingss.Car.Length - 1);
 	}
 
 	[Fact]

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -114,6 +115,9 @@ namespace Server
 					case "blab.php": return Login(args["blab_name"] ?? "");
 					case "aroom.php": return Poll(args);
 					case "logout.php": players.Remove(ParseId(args["name"])); return "";
+					case "login.php": // the in-game Logout: every player of that name (after '#') leaves
+						foreach (long id in players.Where(p => p.Value.Name.Substring(p.Value.Name.IndexOf('#') + 1) == (args["blab_name"] ?? "")).Select(p => p.Key).ToList()) players.Remove(id);
+						return "";
 					case "myip.php": return caller != null ? caller.Address.ToString() : "127.0.0.1";
 					case "servers.txt": return ServersText;
 					case "getid.php": return (nextIsland++).ToString();
