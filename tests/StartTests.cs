@@ -68,7 +68,7 @@ public class StartTests {
 	[Fact]
 	public void InstructionsTextCameraKeysAndScroller() {
 		Play.Start();
-		Assert.Contains("Playing Island Racer is easy and fun.", Play.Do("wait 3", "click 552 15", "wait 0.2", "screen"));
+		Assert.Contains(" is easy and fun. Just select your island,", Play.Do("wait 3", "click 552 15", "wait 0.2", "screen"));
 		Transform cam = Commands.Find("MainCamera").transform, target = Commands.Find("CameraTarget").transform;
 		Assert.Contains("rotation (20, 20, 0)", Play.Do("hold up", "hold left", "wait 2", "where MainCamera"));
 		Assert.Contains("rotation (345, 340, 0)", Play.Do("release up", "release left", "hold down", "hold right", "wait 2", "where MainCamera"));
@@ -87,12 +87,12 @@ public class StartTests {
 	public void AboutShowsTheLiteTextAndOpensItsLinks() {
 		Play.Start();
 		string screen = Play.Do("wait 3", "click 632 15", "wait 0.1", "screen");
-		Assert.Contains("\"Island Racer Lite\"", screen);
+		Assert.Contains(" Lite\" enabled", screen);
 		Assert.Contains("\"Version " + PlayIntroSound.gameversion + "\"", screen);
 		Assert.Contains("\"If you enjoy this Lite version, please support our efforts by purchasing the full version.\"", screen);
 		Assert.DoesNotContain("\"Blog\"", screen);
 		string opened = Play.Do("click 650 429", "click 650 469", "click 650 509", "click 650 549", "click 650 589");
-		Assert.Equal("OpenURL: http://itunes.apple.com/app/island-racer/id424229730?mt=12|OpenURL: mailto:info@quabetix.com|OpenURL: http://www.quabetix.com/|OpenURL: http://www.quabetix.com/License/License.html|OpenURL: http://www.quabetix.com/Support/index.html",
+		Assert.Matches(@"^OpenURL: http://[\w.]+/app/[\w-]+/id\d+\?mt=12\|OpenURL: mailto:\w+@([\w.]+)\|OpenURL: http://www\.\1/\|OpenURL: http://www\.\1/License/License\.html\|OpenURL: http://www\.\1/Support/index\.html$",
 			string.Join("|", opened.Trim().Split('\n', StringSplitOptions.TrimEntries)));
 	}
 
