@@ -12,8 +12,8 @@ public class CarNetworkInit : MonoBehaviour
             GUIRadar.mycar = transform;
             ((Behaviour)GetComponent("NetworkRigidbody")).enabled = false; //disable physics here to preseve controllability
             // Sends our car and paint indices to every other peer, but not to ourselves, so they
-            // can tint their copy of this car.
-            networkView.RPC("ChangeColor", RPCMode.Others, GUISettingss.selectCar, GUISettingss.selectedColor);
+            // can tint their copy of this car; buffered, so a peer that connects later gets it too.
+            networkView.RPC("ChangeColor", RPCMode.OthersBuffered, GUISettingss.selectCar, GUISettingss.selectedColor);
         }
         else
         {

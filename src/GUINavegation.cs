@@ -457,7 +457,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
         UnityEngine.PlayerPrefs.SetInt("Car", GUISettingss.selectCar);
         UnityEngine.PlayerPrefs.SetFloat("ShootLine", (float)GUISettingss.shootline);
         UnityEngine.PlayerPrefs.SetString("Username", GUIQuabetix.username);
-        UnityEngine.PlayerPrefs.SetString("Password", GUIQuabetix.password);
+        UnityEngine.PlayerPrefs.SetString("Password", string.Empty);
         UnityEngine.PlayerPrefs.SetInt("ShowSettings", ((GUISettingss.showsettings) ? 1 : 0));
         UnityEngine.PlayerPrefs.SetInt("Music", ((GUISettingss.music) ? 1 : 0));
         UnityEngine.PlayerPrefs.SetInt("Randomizer", ((GUISettingss.newisland) ? 1 : 0));

@@ -202,7 +202,7 @@ public class GUIQuabetix : MonoBehaviour
 				global::UnityEngine.Rect r14 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 90 + verticaloffset), (float)150, (float)20);
 				password = global::UnityEngine.GUI.PasswordField(r14, password, (char)("*"[0]));
 				global::UnityEngine.Event e = global::UnityEngine.Event.current;
-				if (e.isKey)
+				if (e.type == global::UnityEngine.EventType.KeyDown)
 				{
 					if (e.keyCode == global::UnityEngine.KeyCode.Return || (int)e.keyCode == 271)
 					{
@@ -354,6 +354,7 @@ public class GUIQuabetix : MonoBehaviour
 		invited = string.Empty;
 		invitedby = string.Empty;
 		errorstring = "Connection timed out. Please try again.";
+		global::UnityEngine.Network.Disconnect();
 		yield return new global::UnityEngine.WaitForSeconds((float)3);
 		errorstring = string.Empty;
 	}
@@ -464,6 +465,7 @@ public class GUIQuabetix : MonoBehaviour
 				global::UnityEngine.Debug.Log("Remote direct conection");
 				global::UnityEngine.Network.Connect(hostip, serverPort);
 			}
+			initTime = global::UnityEngine.Time.time;
 			while (!connectedtoserver)
 			{
 				yield return null;
@@ -496,7 +498,7 @@ public class GUIQuabetix : MonoBehaviour
 			global::UnityEngine.WWWForm form = new global::UnityEngine.WWWForm();
 			form.AddField("req_username", username);
 			form.AddField("req_password", password);
-			global::UnityEngine.WWW www = new global::UnityEngine.WWW("http://www.raceroom.example/forum/GameLogin.php", form);
+			global::UnityEngine.WWW www = new global::UnityEngine.WWW("https://www.raceroom.example/forum/GameLogin.php", form);
 			errorstring = "Connecting. Please wait...";
 			yield return www;
 			if (!string.IsNullOrEmpty(www.error))
@@ -543,7 +545,7 @@ public class GUIQuabetix : MonoBehaviour
 			}
 			for (int i0 = 0; i0 < monitors.Count; i0 = i0 + 1)
 			{
-				if (monitors[i0].IndexOf(username) > -1)
+				if (monitors[i0].Substring(monitors[i0].IndexOf("#") + 1) == username)
 				{
 					connected = true;
 				}
@@ -585,7 +587,7 @@ public class GUIQuabetix : MonoBehaviour
 				}
 				for (int i0 = 0; i0 < monitors.Count; i0 = i0 + 1)
 				{
-					if (monitors[i0].IndexOf(username) > -1)
+					if (monitors[i0].Substring(monitors[i0].IndexOf("#") + 1) == username)
 					{
 						connected = true;
 					}
@@ -646,7 +648,7 @@ public class GUIQuabetix : MonoBehaviour
 	{
 		while (loggedin && global::UnityEngine.Application.loadedLevelName == "Settings")
 		{
-			StartCoroutine_Auto(Beam());
+			yield return StartCoroutine_Auto(Beam());
 			yield return new global::UnityEngine.WaitForSeconds((float)2);
 		}
 	}
@@ -701,6 +703,10 @@ public class GUIQuabetix : MonoBehaviour
 				{
 					userfound = true;
 				}
+			}
+			if (selectfriend >= monitors.Count)
+			{
+				selectfriend = monitors.Count - 1;
 			}
 		}
 		// When an invitation is pending, check that the invited player is still online
@@ -759,7 +765,7 @@ public class GUIQuabetix : MonoBehaviour
 				StartCoroutine_Auto(Gotoplay(1));
 			}
 			// Simultaneous invitations
-			if (invited == sender && lineprotocol == protocol && gameword == GUISettingss.Game[GUISettingss.selectionGame] && line.IndexOf("invitation to " + username) > -1)
+			if (invited == sender && lineprotocol == protocol && gameword == ("" + GUISettingss.selectionGame) && line.IndexOf("invitation to " + username) > -1)
 			{
 				errorstring = "Simultaneous invitations. Please try again.";
 				invitedby = string.Empty;
@@ -799,7 +805,7 @@ public class GUIQuabetix : MonoBehaviour
 				}
 			}
 			// Invitation to a different game
-			if (invited == sender && lineprotocol == protocol && gameword != GUISettingss.Game[GUISettingss.selectionGame] && line.IndexOf("invitation to " + username) > -1)
+			if (invited == sender && lineprotocol == protocol && gameword != ("" + GUISettingss.selectionGame) && line.IndexOf("invitation to " + username) > -1)
 			{
 				errorstring = invited + " sent you an invitation to play a different game. Please try again.";
 				StartCoroutine_Auto(SendMsg(protocol + " Invitation denied from " + username + " to " + sender));

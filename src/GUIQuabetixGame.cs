@@ -24,9 +24,9 @@ public class GUIQuabetixGame : MonoBehaviour {
 	/* Polls the game room every two seconds while logged in */
 	public IEnumerator Beacon () {
 		while (GUIQuabetix.loggedin) {
-			// Beam is started, not awaited, so a slow reply can overlap the next poll. The loop
-			// ends once Logout clears loggedin.
-			StartCoroutine(Beam());
+			// Beam is awaited, so a slow reply never overlaps the next poll. The loop ends once
+			// Logout clears loggedin.
+			yield return StartCoroutine(Beam());
 			yield return new WaitForSeconds(2);
 		}
 	}
@@ -86,6 +86,7 @@ public class GUIQuabetixGame : MonoBehaviour {
 		if (!opponentOnline) {
 			disconncounter++;
 			if (disconncounter > 3) {
+				disconncounter = 0;
 				GUINavegation.chatLog = GUINavegation.chatLog + "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
 				GUINavegation.showchat = true;
 				yield return new WaitForSeconds(2);
@@ -146,7 +147,7 @@ public class GUIQuabetixGame : MonoBehaviour {
 
 	public IEnumerator Logout () {
 		// loggedin is cleared even when the request fails, so Beacon always stops.
-		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + GUIQuabetix.username);
+		WWW hs_out = new WWW(GUIQuabetix.servername + "login.php?blab_name=" + WWW.EscapeURL(GUIQuabetix.username));
 		yield return hs_out;
 		if (!string.IsNullOrEmpty(hs_out.error)) print("Error: " + hs_out.error);
 		GUISettingss.disabled = false;

@@ -198,7 +198,7 @@ public class GUISettingss : MonoBehaviour
 			}
 			sameCar = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 60), (float)100, (float)30)), sameCar, "Same Car");
 			proracer = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 20), (float)120, (float)30)), proracer, "Pro Racer");
-			if (selectionMode != 1)
+			if (selectionMode != 1 && !hideoptions)
 			{
 				GUI.enabled = true;
 			}
@@ -208,7 +208,7 @@ public class GUISettingss : MonoBehaviour
 				GUI.enabled = false;
 			}
 			newisland = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 + 20), (float)100, (float)30)), newisland, "New Island");
-			if (selectIsland != 0)
+			if (selectIsland != 0 && !hideoptions)
 			{
 				GUI.enabled = true;
 			}
@@ -223,11 +223,11 @@ public class GUISettingss : MonoBehaviour
 			{
 				GUI.enabled = true;
 			}
-			prevMode = selectionMode;
 			if (selectionMode != 2 && selectionMode != prevMode)
 			{
 				GUINavegation.gamestate = "RESTART";
 			}
+			prevMode = selectionMode;
 			// The update notice shows when the published major version differs from the running
 			// one, except in App Store builds.
 			if (!RuntimeServices.EqualityOperator(PlayIntroSound.publmayorversion, PlayIntroSound.mayorversion) && !RuntimeServices.ToBool(GUIAbout.macappstore))

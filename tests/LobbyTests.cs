@@ -72,6 +72,10 @@ public class LobbyTests : IDisposable {
 
 		Play.Do("wait 3", "click 552 438", "wait 0.1");	// Logout
 		Assert.DoesNotContain(Me, Bob().Split('^')[2]);
+		// Return in the login form logs in again, once: the key going up is no second press.
+		int tests = Play.output.ToString().Split("Conneciton test result").Length;
+		Play.Do("key return", "wait 2", "click 552 438", "wait 0.1");
+		Assert.Equal(tests + 1, Play.output.ToString().Split("Conneciton test result").Length);
 
 		// With the server gone, Online shows the error and falls back to the mode before.
 		server.Stop();
@@ -119,6 +123,13 @@ public class LobbyTests : IDisposable {
 		Assert.Contains("Connecting. Please wait...", Play.Screen());
 		Assert.Contains("004 Invitation accepted from " + Me + " to Carl", Say(carl, "Carl"));
 		Assert.Contains("Connection timed out. Please try again.", Play.Do("wait 20.5", "screen"));
+		// A host whose player never connects gives up too, and stops listening.
+		Say(carl, "Carl");
+		Play.Do("wait 2.1");
+		Invite("Carl");
+		Say(carl, "Carl", "004 Invitation accepted from Carl to " + Me);
+		Assert.Contains("Connection timed out. Please try again.", Play.Do("wait 23", "screen"));
+		Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
 		Assert.DoesNotContain("Exception", Play.output.ToString());
 	}
 

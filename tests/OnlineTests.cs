@@ -150,6 +150,13 @@ public class OnlineTests {
 		Assert.Same(conn, GameObject.Find("ConnectionGUI"));
 		Assert.Contains("Car position (1600, 34, 1000)", Play.Do("where Car"));
 		Assert.True(GameObject.Find("Car").networkView.isMine);
+		// A peer that connects later gets the car and its paint from the buffer.
+		using TcpClient late = new TcpClient("127.0.0.1", port);
+		Frames(() => late.Available > 0);
+		Thread.Sleep(100);
+		byte[] got = new byte[late.Available];
+		late.GetStream().Read(got, 0, got.Length);
+		Assert.Contains("ChangeColor", Encoding.UTF8.GetString(got));
 
 		// The other peer gone, the host tells who ended the game.
 		peer.Close();

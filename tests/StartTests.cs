@@ -61,8 +61,11 @@ public class StartTests {
 		foreach (string[] b in new[] { new[] { "552", "Instructions" }, new[] { "632", "About" }, new[] { "472", "Settings" }, new[] { "392", "Tropical Off-Road" } })
 			Assert.Contains("level " + b[1], Play.Do("click " + b[0] + " 15", "wait 0.2", "screen"));
 		Assert.Contains("screen 800x600 windowed", Play.Do("click 512 753", "screen"));
+		GUIQuabetix.password = "my secret";
 		Play.Do("quit");
-		Assert.Contains("ShowSettings\ti\t0", File.ReadAllText("PlayerPrefs.txt"));
+		string saved = File.ReadAllText("PlayerPrefs.txt");
+		Assert.Contains("ShowSettings\ti\t0", saved);
+		Assert.DoesNotContain("my secret", saved);
 	}
 
 	[Fact]
@@ -124,6 +127,12 @@ public class StartTests {
 		Assert.False(GUISettingss.countercourse);
 		Assert.False(GUISettingss.newisland);
 		Assert.True(GUISettingss.proracer);
+		// A change of mode restarts the game state; options hidden for an invitation stay as they are.
+		GUINavegation.gamestate = "FINISHED";
+		GUISettingss.hideoptions = true;
+		Play.Do("send ModePractice OnMouseUp", "click 767 419", "wait 0.1");
+		Assert.Equal("RESTART", GUINavegation.gamestate);
+		Assert.False(GUISettingss.newisland);
 	}
 
 	[Fact]

@@ -44,7 +44,7 @@ public static class Engine {
 		foreach (Coroutine c in coroutines.ToArray()) {
 			if (c.done) continue;
 			if (!c.owner || !c.owner.go.active) { c.done = true; continue; }
-			if (c.steppedFrame == Time.frameCount || Time.time < c.waitUntil) continue;
+			if (c.steppedFrame == Time.frameCount || Time.time < c.waitUntil || c.routine.Current is Coroutine { done: false }) continue;
 			Step(c);
 		}
 		coroutines.RemoveAll(c => c.done);
@@ -152,7 +152,7 @@ public static class Engine {
 		Debug.LogError(e.GetType().Name + ": " + e.Message + (where.Length > 0 ? "\n  " + where : ""));
 	}
 
-	// ---- coroutines: the scripts yield null, a WaitForSeconds or a WWW (done already) ----
+	// ---- coroutines: the scripts yield null, a WaitForSeconds, a WWW (done already) or another coroutine ----
 	internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine) {
 		Coroutine c = new Coroutine { owner = mb, routine = routine };
 		coroutines.Add(c);

@@ -6,7 +6,7 @@ namespace UnityEngine {
 public enum KeyCode { None = 0, Return = 13, KeypadEnter = 271 }
 
 public static class Input {
-	static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), tapped = new HashSet<string>();
+	static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>(), tapped = new HashSet<string>();
 	static Vector3 mousePos, lastMousePos;
 
 	public static Vector3 mousePosition => mousePos;
@@ -16,12 +16,14 @@ public static class Input {
 	internal static string typedText = "";
 	// Keys that went down this frame (for Event.current).
 	internal static IEnumerable<string> keysDownThisFrame => down;
+	// Keys that went up this frame (a pressed key goes up in the frame after).
+	internal static IEnumerable<string> keysUpThisFrame => up;
 
 	// ---- host side ----
 	public static void SetKey(string name, bool isDown) {
 		name = name.ToLowerInvariant();
 		if (isDown && held.Add(name)) down.Add(name);
-		else if (!isDown) held.Remove(name);
+		else if (!isDown && held.Remove(name)) up.Add(name);
 	}
 	// A key pressed this frame and released at its end.
 	public static void PressKey(string name) { SetKey(name, true); tapped.Add(name.ToLowerInvariant()); }
@@ -33,14 +35,15 @@ public static class Input {
 	public static void Type(string text) => typedText += text;
 	internal static void EndFrame() {
 		down.Clear();
-		foreach (string k in tapped) held.Remove(k);
+		up.Clear();
+		foreach (string k in tapped) if (held.Remove(k)) up.Add(k);
 		tapped.Clear();
 		clickGui = null;
 		typedText = "";
 		lastMousePos = mousePos;
 	}
 	internal static void Reset() {
-		held.Clear(); down.Clear(); tapped.Clear();
+		held.Clear(); down.Clear(); up.Clear(); tapped.Clear();
 		mousePos = lastMousePos = Vector3.zero; clickGui = null; typedText = "";
 	}
 

@@ -7,7 +7,7 @@ using Boo.Lang.Runtime;
 namespace UnityEngine
 {
 	public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
-	public enum RPCMode { Others, All, AllBuffered }
+	public enum RPCMode { Others, All, AllBuffered, OthersBuffered }
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, CreateSocketOrThreadFailure = -2 }
 	public enum ConnectionTesterStatus
 	{
@@ -116,7 +116,7 @@ namespace UnityEngine
 		internal static void SendRPC(NetworkView view, string name, RPCMode mode, object[] args)
 		{
 			if (peerType != NetworkPeerType.Disconnected) link.SendRPC(view, name, mode, args);
-			if (mode != RPCMode.Others) Deliver(view, name, args, new NetworkMessageInfo());
+			if (mode == RPCMode.All || mode == RPCMode.AllBuffered) Deliver(view, name, args, new NetworkMessageInfo());
 		}
 
 		// Calls the named method on every script of the view's object (an IEnumerator result runs as a coroutine).

@@ -93,7 +93,7 @@ class TcpNetworkLink {
 			w.Write(args.Length);
 			foreach (object a in args) WriteArg(w, a);
 		});
-		if (Network.isServer && mode == RPCMode.AllBuffered) buffered.Add((Network.player.index, data));
+		if (Network.isServer && Buffered(mode)) buffered.Add((Network.player.index, data));
 		foreach (Peer p in peers) p.Send(data);
 	}
 
@@ -192,7 +192,7 @@ class TcpNetworkLink {
 			RPCMode mode = (RPCMode)r.ReadInt32();
 			object[] args = new object[r.ReadInt32()];
 			for (int i = 0; i < args.Length; i++) args[i] = ReadArg(r);
-			Relay(from, data, mode == RPCMode.AllBuffered, sender);
+			Relay(from, data, Buffered(mode), sender);
 			if (view == null) Debug.LogError("RPC " + method + ": no network view " + (id.id != 0 ? id.ToString() : "on " + objName) + " here");
 			else Network.Deliver(view, method, args, new NetworkMessageInfo());
 			return;
@@ -211,6 +211,8 @@ class TcpNetworkLink {
 		instantiated[(id.id, id.owner.index)] = go;
 		Engine.Send(go, "OnNetworkInstantiate", new NetworkMessageInfo(), true, SendMessageOptions.DontRequireReceiver);
 	}
+
+	static bool Buffered(RPCMode mode) { return mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered; }
 
 	// The server passes what a client meant for the others on to the other clients, and keeps what is buffered.
 	void Relay(Peer from, byte[] data, bool buffer, NetworkPlayer sender) {

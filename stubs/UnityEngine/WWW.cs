@@ -43,6 +43,8 @@ namespace UnityEngine
 			}
 		}
 
+		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+
 		// The URL that is really asked: the server's scheme and authority with the path and query of the named URL.
 		public static string Target(string url)
 		{
