@@ -71,7 +71,7 @@ public class OneFaceReflection : MonoBehaviour {
 
 	public void OnDisable () {
 		DestroyImmediate(tbox);
-		DestroyImmediate(cam);
+		if (cam) DestroyImmediate(cam.gameObject);
 		DestroyImmediate(rtex);
 	}
 }

@@ -84,7 +84,7 @@ public class blur : MonoBehaviour
 		Color usedColor = new Color(0,0,0,1);
 		for (int i = 0; i < size; i++) {
 			for (int j = 0; j < size; j++) {
-				if ((iPos-startInt+i + 1) >= 0 && (jPos-startInt+j + 1) >= 0 && ( iPos-startInt+i) < tex.width && ( jPos-startInt+j) < tex.height ){
+				if ((iPos-startInt+i) >= 0 && (jPos-startInt+j) >= 0 && ( iPos-startInt+i) < tex.width && ( jPos-startInt+j) < tex.height ){
 					int iUsed = ( iPos-startInt+i );
 					int jUsed = ( jPos-startInt+j );
 					tex.SetPixel(iUsed, jUsed, usedColor);
@@ -177,7 +177,7 @@ public class blur : MonoBehaviour
 		Color usedColor = new Color(0,0,0,1);
 		for (int i = 0; i < size; i++) {
 			for (int j = 0; j < size; j++) {
-				if ((iPos-startInt+i + 1) >= 0 && (jPos-startInt+j + 1) >= 0 && ( iPos-startInt+i) < tex.width && ( jPos-startInt+j) < tex.height ){
+				if ((iPos-startInt+i) >= 0 && (jPos-startInt+j) >= 0 && ( iPos-startInt+i) < tex.width && ( jPos-startInt+j) < tex.height ){
 					usedColor.a = alphaArray[counter];
 					int iUsed = ( iPos-startInt+i );
 					int jUsed = ( jPos-startInt+j );

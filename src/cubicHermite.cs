@@ -152,7 +152,7 @@ public class cubicHermite : MonoBehaviour
 			}
 		}
 		lastP = pos;
-		for (counter = 49; counter >= 0; counter--){
+		for (counter = 0; counter <= 49; counter++){
 			if (counter < 49){
 				nodePos[counter] = nodePos[counter+1];
 			}
@@ -364,7 +364,6 @@ public class cubicHermite : MonoBehaviour
 				lookpos.y += track.camHeight;
 				Camera.main.transform.position = campos;
 				Camera.main.transform.LookAt(lookpos);
-				flag = true;
 				yield return null;
 				if ((t+(segmentTime*track.speed)) > 1 && i == ndArray.length -3){
 					flag = true;

@@ -214,17 +214,17 @@ public partial class ModifyTerrain : MonoBehaviour
 		float rand2 = Random.Range(20f,80f);
 		int order2 = 4 * Random.Range(2,4);
 		for (int i=(int)(1+numberofrays*0.25f); i<numberofrays*0.5f; i++) 
-			rays[i] += rand1 * Mathf.Cos(order2*i*tf);
+			rays[i] += rand2 * Mathf.Cos(order2*i*tf);
 		
 		float rand3 = Random.Range(20f,80f);
 		int order3 = 4 * Random.Range(2,4);
 		for (int i=(int)(1+numberofrays*0.5f); i<numberofrays*0.75f; i++) 
-			rays[i] += rand1 * Mathf.Cos(order3*i*tf);
+			rays[i] += rand3 * Mathf.Cos(order3*i*tf);
 		
 		float rand4 = Random.Range(20f,80f);
 		int order4 = 4 * Random.Range(2,4);
 		for (int i=(int)(1+numberofrays*0.75f); i<numberofrays; i++) 
-			rays[i] += rand1 * Mathf.Cos(order4*i*tf);
+			rays[i] += rand4 * Mathf.Cos(order4*i*tf);
 		
 		// Waypoints 257 and 258 repeat rays 1 and 2. Index 256 is already a full turn, so the
 		// extra two overlap the start and let the road close its loop.
@@ -421,7 +421,7 @@ public partial class ModifyTerrain : MonoBehaviour
 	public string GetPath()
 	{
 		
-		string path = null;
+		string path = Application.dataPath + "/Saved";
 		if (Application.platform==RuntimePlatform.OSXEditor)
 			path = Application.dataPath.Substring(0,Application.dataPath.Length-7)+"/Saved";
 		string slash = "/";
@@ -575,6 +575,7 @@ public partial class ModifyTerrain : MonoBehaviour
 					yield return new WaitForSeconds(2);
 				}
 				Application.LoadLevel("Settings");
+				yield break;
 			}
 		}
 		
@@ -603,6 +604,7 @@ public partial class ModifyTerrain : MonoBehaviour
 					yield return new WaitForSeconds(2);
 				}
 				Application.LoadLevel("Settings");
+				yield break;
 			}
 		}
 		
@@ -625,6 +627,7 @@ public partial class ModifyTerrain : MonoBehaviour
 					yield return new WaitForSeconds(2);
 				}
 				Application.LoadLevel("Settings");
+				yield break;
 			}
 		}
 				

@@ -250,7 +250,7 @@ public partial class track : MonoBehaviour {
 		}
 		else if ((keyNodeArray.length > (end + 1))) {
 			v = ((UnityEngine.Vector3)((KeyNode)keyNodeArray[(end + 1)]).rightRoadArray[(((KeyNode)keyNodeArray[(end + 1)]).rightRoadArray.length - 1)]);
-			v.y = (v.y + ((KeyNode)keyNodeArray[(keyNodeArray.length - 1)]).rightTilting);
+			v.y = (v.y + ((KeyNode)keyNodeArray[(keyNodeArray.length - 1)]).rightTiltingChange);
 			((KeyNode)keyNodeArray[(end + 1)]).rightTiltingChange = 0;
 			vertexcolummns.Add(v);
 			

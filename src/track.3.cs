@@ -190,14 +190,14 @@ public virtual void SplineSmooth(int curveStartNode, int curveEndNode) {
                if (Vector3.Distance(prePos,(Vector3)curveVerticesRight[i-1]) > distance) {
                    newVerticesRight.Add(curveVerticesRight[i-1]);
                    prePos = (Vector3)curveVerticesRight[i-1];
-                   direction = "decr";
+                   direction = "incr";
                    straightPoints = 0;
                }
            }else if (newDist < dist && direction == "incr" && straightPoints > 2) {
                if (Vector3.Distance(prePos,(Vector3)curveVerticesRight[i-1]) > distance) {
                    newVerticesRight.Add(curveVerticesRight[i-1]);
                    prePos = (Vector3)curveVerticesRight[i-1];
-                   direction = "incr";
+                   direction = "decr";
                    straightPoints = 0;
                }
            }else if (direction == string.Empty && dist != 0){

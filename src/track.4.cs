@@ -141,7 +141,7 @@ public partial class track : MonoBehaviour {
         int i=0;
         // Offsets (dx, dz) are visited in this order. The loop bound of 9 matches the number of
         // rows.
-        int[,] rings = new [,] {{0,-1},{-1,-1},{-1,0},{-1,1},{1,1},{1,0},{-1,0},{0,1},{0,-1}};
+        int[,] rings = new [,] {{0,0},{-1,-1},{-1,0},{-1,1},{1,1},{1,0},{1,-1},{0,1},{0,-1}};
         while (i < 9){
             int rx = rings[i,0];
             int rz = rings[i,1];

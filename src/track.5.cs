@@ -217,7 +217,7 @@ public partial class track : MonoBehaviour
             float spanLength = checked(Vector3.Distance((Vector3)mvertices[el - 1], (Vector3)mvertices[el]) + Vector3.Distance((Vector3)mvertices[el], (Vector3)mvertices[el + 1]));
             float partLength = Vector3.Distance((Vector3)mvertices[checked(el - 1)], (Vector3)mvertices[el]);
             float ratio = partLength / spanLength;
-            RuntimeServices.SetProperty(mvertices[el], "y", checked(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", ratio, RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityRuntimeServices.GetProperty(mvertices[el - 1], "y"), UnityRuntimeServices.GetProperty(mvertices[el + 1], "y"))), UnityRuntimeServices.GetProperty(mvertices[el + 2], "y"))));
+            RuntimeServices.SetProperty(mvertices[el], "y", checked(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", ratio, RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityRuntimeServices.GetProperty(mvertices[el + 1], "y"), UnityRuntimeServices.GetProperty(mvertices[el - 1], "y"))), UnityRuntimeServices.GetProperty(mvertices[el - 1], "y"))));
         }
 
         return mvertices;

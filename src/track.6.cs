@@ -65,9 +65,8 @@ public partial class track : MonoBehaviour
 		int jar = 0;
 		foreach (tPoint tmpPoint in tPoints)
 		{
-			// Points whose flat index reaches past the end of tmpHeightmap are skipped rather than
-			// written.
-			if ( ((tmpPoint.z)*terrainInfo.heightmapWidth + (tmpPoint.x)) >=tmpHeightmap.Length)
+			// Points outside the heightmap are skipped rather than written.
+			if (tmpPoint.x < 0 || tmpPoint.z < 0 || tmpPoint.x >= terrainInfo.heightmapWidth || ((tmpPoint.z)*terrainInfo.heightmapWidth + (tmpPoint.x)) >=tmpHeightmap.Length)
 					continue;
 			float terrainHeight = tmpHeightmap[((tmpPoint.z)*terrainInfo.heightmapWidth + (tmpPoint.x))];
 

@@ -381,14 +381,15 @@ public partial class track : MonoBehaviour {
 						distance = Vector3.Distance(KeyNodeAt(i-1).position, (Vector3)KeyNodeAt(i).pointsArray[l]);
 					}
 					else {
-						distance += Vector3.Distance((Vector3)KeyNodeAt(i).pointsArray[l], (Vector3)KeyNodeAt(i).pointsArray[l+1]);
+						distance += Vector3.Distance((Vector3)KeyNodeAt(i).pointsArray[l-1], (Vector3)KeyNodeAt(i).pointsArray[l]);
 					}
 					DistArray.Add(distance);
 					l++;
 				}
 				
-				// "distance" now holds the full length, so DistArray[l]/distance rises toward 1
-				// along the node. The last point in pointsArray gets no new height.
+				// "distance" now holds the length up to the last point that gets a height, so
+				// DistArray[l]/distance rises to 1 along the node. The last point in pointsArray
+				// gets no new height.
 				l = 0;
 				while (l<KeyNodeAt(i).pointsArray.length-1) {
 					// If the previous node is rendered, heights run from its height toward the

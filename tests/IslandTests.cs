@@ -104,13 +104,20 @@ public class IslandTests {
 		// No ray hits the road in the stand-in, so this leaves the ground as it is.
 		Play.Do("send Island AdjustTerrain2Path", "wait 0.1");
 
-		// The fly-by takes the main camera to the road; ResetCamAfterFlyby puts it back 3 s later.
+		// The fly-by (sped up) takes the main camera along the road; ResetCamAfterFlyby puts it back 3 s
+		// after the end.
 		Camera.main.GetComponent<CameraFollow>().SetTarget(null);
 		Vector3 cam = Camera.main.transform.position;
 		Play.Do("send Island RoadTest");
 		Vector3 start = ((KeyNode)track.keyNodeArray[0]).position + Vector3.up * track.camHeight;
 		Assert.InRange(Vector3.Distance(Camera.main.transform.position, start), 0, 1);
-		Play.Do("wait 3.2");
+		track.speed = 400;
+		Play.Do("wait 1");
+		Vector3 flying = Camera.main.transform.position;
+		Assert.InRange(Vector3.Distance(flying, start), 50, 2000);
+		Assert.InRange(new Vector2(flying.x - 1000, flying.z - 1000).magnitude, 480, 880);
+		Play.Do("wait 30");
+		track.speed = 1;
 		Assert.Equal(cam, Camera.main.transform.position);
 
 		// backToOriginal paints the terrain textures back from the copies StoreTerrainTexs keeps.
@@ -215,6 +222,7 @@ public class IslandTests {
 	[Fact]
 	public void SplinePassesItsNodesAndTiltingBanksTheRoadAtTheNode() {
 		Play.Start();
+		Play.Do("wait 3");
 		cubicHermite spline = new GameObject("Spline").AddComponent<cubicHermite>();
 		Vector3 up = Vector3.up;
 		Assert.Equal(new[] { 0f, 1.125f, 2f }, new[] { 0f, 0.5f, 1f }.Select(t => spline.GetCubicHermitePos(Vector3.zero, Vector3.zero, 2 * up, Vector3.zero, t, 0.5f).y));
@@ -244,5 +252,24 @@ public class IslandTests {
 		int n = tilted.leftRoadArray.length - 1;
 		Assert.Equal(new[] { 32f, 28f, 30f, 30f }, new[] { ((Vector3)tilted.leftRoadArray[n]).y, ((Vector3)tilted.rightRoadArray[n]).y, ((Vector3)last.leftRoadArray[last.leftRoadArray.length - 1]).y, ((Vector3)last.rightRoadArray[last.rightRoadArray.length - 1]).y }.Select(v => (float)Math.Round(v, 3)));
 		Assert.InRange(((Vector3)tilted.leftSurfaceRoadArray[n]).y, 32.5f, 33f);
+
+		// Rebuilt round node 3 with the last node tilted too, the right edge mirrors the left.
+		last.leftTilting = 2;
+		last.rightTilting = -2;
+		tr.UpdateGeometry(3, new Array());
+		for (int k = 2; k < 6; k++) {
+			KeyNode kn = (KeyNode)track.keyNodeArray[k];
+			for (int m = 0; m < kn.leftRoadArray.length; m++) Assert.Equal(60, ((Vector3)kn.leftRoadArray[m]).y + ((Vector3)kn.rightRoadArray[m]).y, 3);
+		}
+		// A strict peak takes the height of the line between its neighbours at its distance.
+		System.Collections.ArrayList peak = new System.Collections.ArrayList { Vector3.zero, new Vector3(1, 2, 0), new Vector3(3, 1, 0), new Vector3(4, 3, 0) };
+		Assert.Equal(0.5f, ((Vector3)tr.CheckAngle(peak, 1)[1]).y, 4);
+
+		// Fitting the terrain to a road along its near edge skips the cells beyond the edge.
+		for (int i = 0; i < 6; i++) pos[i] = new Vector3(900 + 40 * i, 30, 10);
+		ModifyTerrain.alldone = false;
+		tr.CreateTrack(pos, 10, 2, 5, tilt, raise, 1, 2, 1, true, null, null, 10);
+		Play.Do("wait 0.2");
+		Assert.True(ModifyTerrain.alldone);
 	}
 }
