@@ -249,10 +249,7 @@ public partial class track : MonoBehaviour {
 			
 		}
 		else if ((keyNodeArray.length > (end + 1))) {
-			v = ((UnityEngine.Vector3)((KeyNode)keyNodeArray[(end + 1)]).rightRoadArray[(((KeyNode)keyNodeArray[(end + 1)]).rightRoadArray.length - 1)]);
-			v.y = (v.y + ((KeyNode)keyNodeArray[(keyNodeArray.length - 1)]).rightTiltingChange);
-			((KeyNode)keyNodeArray[(end + 1)]).rightTiltingChange = 0;
-			vertexcolummns.Add(v);
+			vertexcolummns.Add(((UnityEngine.Vector3)((KeyNode)keyNodeArray[(end + 1)]).rightRoadArray[(((KeyNode)keyNodeArray[(end + 1)]).rightRoadArray.length - 1)]));
 			
 		}
 		else if ((keyNodeArray.length > end)) {
