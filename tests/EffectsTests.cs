@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The effects (job 13) on the objects of the levels the host builds.
+// The effects on the objects of the levels the host builds.
 public class EffectsTests {
 	static Color Tint() { return Commands.Find("Smoke").GetComponent<MaterialSwap>().smokeMaterial.GetColor("_TintColor"); }
 

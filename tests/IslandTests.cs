@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Array = UnityScript.Lang.Array;
 
-// The Randomized island (job 6), the road calls on its track (job 11), the road mask (job 12) and
+// The Randomized island, the road calls on its track, the road mask and
 // the rules they rest on: the island file, the spline and the tilting.
 public class IslandTests {
 	static readonly string[] Cps = { "CP0", "CP1", "CP2", "CP3", "CP4", "CP5" };

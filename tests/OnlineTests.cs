@@ -10,7 +10,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The online race (job 9): two game processes race each other, and the rules it rests on.
+// The online race: two game processes race each other, and the rules it rests on.
 public class OnlineTests {
 	// A game process (the built Host) in its own working folder, fed on standard input.
 	sealed class Player : IDisposable {

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The offline race (job 7) on the levels the host builds: Settings, New Game, then the cars are moved
+// The offline race on the levels the host builds: Settings, New Game, then the cars are moved
 // through the checkpoints as the README shows.
 public class RaceTests {
 	// Settings clicks: the island (Randomized 219, Tropical 249), the track (On-Road A 339, B 369), then

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The start (issue 3): splash, Settings, navigation, Instructions and About, driven as a user does.
+// The start: splash, Settings, navigation, Instructions and About, driven as a user does.
 // Settings at 1024x768: islands x 262 (y 219, 249, 279), tracks x 252 (y 339, 369, 399, 429),
 // options x 767 (Settings First 219 ... New Island 419), colours y 529 (x 392 + 30 * n),
 // bar y 15 (Game 392, Settings 472, Instructions 552, About 632), Windowed Mode 512 753.
