@@ -13,7 +13,7 @@ public partial class track : MonoBehaviour
 
 		Mesh mesh;
 		mesh=(roadSurface.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
-		var outerbounds= mesh.bounds;
+		var surfaceBounds= mesh.bounds;
 
 		mesh=(roadinnerSurrounding.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
 		var innerbounds= mesh.bounds;
@@ -31,12 +31,12 @@ public partial class track : MonoBehaviour
 		topmost = innerbounds.min.z < surroundingbounds.min.z?innerbounds.min.z:surroundingbounds.min.z;
 		bottommost = innerbounds.max.z > surroundingbounds.max.z?innerbounds.max.z:surroundingbounds.max.z;
 
-		int doori = (int)((outerbounds.center.x -terrainStartLeft)/sampleWidth);
-		int floori = (int)((outerbounds.center.z -terrainStartForward)/sampleHeight);
+		int centerX = (int)((surfaceBounds.center.x -terrainStartLeft)/sampleWidth);
+		int centerZ = (int)((surfaceBounds.center.z -terrainStartForward)/sampleHeight);
 
-		int doorclick = (int)((pos.x - terrainStartLeft)/sampleWidth);
+		int posX = (int)((pos.x - terrainStartLeft)/sampleWidth);
 
-		int floorclick = (int)((pos.z - terrainStartForward)/sampleHeight);
+		int posZ = (int)((pos.z - terrainStartForward)/sampleHeight);
 
 		float ArcRadius = startHeightAdjustAt+pathIndent*2+pathWidth*10;
 
@@ -54,15 +54,15 @@ public partial class track : MonoBehaviour
 			{
 					tPoint newPoint = new tPoint();
 				    // The sample grid is centred on the road surface's centre cell.
-				    newPoint.x=(int)(doori-width*0.5f+firsti);
-				    newPoint.z=(int)(floori-height*0.5f+firstj);
+				    newPoint.x=(int)(centerX-width*0.5f+firsti);
+				    newPoint.z=(int)(centerZ-height*0.5f+firstj);
 				    tPoints.Add(newPoint);
 			}
 		}
 
 		int progressCount = 0;
 		int count = 0 ;
-		int jar = 0;
+		int pointsSinceYield = 0;
 		foreach (tPoint tmpPoint in tPoints)
 		{
 			// Points outside the heightmap are skipped rather than written.
@@ -72,12 +72,12 @@ public partial class track : MonoBehaviour
 
 			Vector3 sourcePos = Terrain.activeTerrain.transform.position+new Vector3(tmpPoint.x*sampleWidth,terrainHeight*terrainInfo.size.y,tmpPoint.z*sampleHeight);
 
-			var layerMask1 = 1 << roadlayer;
+			var layerMask = 1 << roadlayer;
 			RaycastHit hit;
 			// The ray starts 100 units above the sampled ground and reaches 410 down, so only road
 			// on roadlayer from 100 above to 310 below that ground is caught.
 			sourcePos.y+=100;
-			if (Physics.Raycast(sourcePos , Vector3.down , out hit ,410.0f,layerMask1) ) {
+			if (Physics.Raycast(sourcePos , Vector3.down , out hit ,410.0f,layerMask) ) {
 				float heightRequired = hit.point.y -lowerPath;
 				// Turns world height into the heightmap's 0..1 scale, e.g. hit 25, lowerPath 0.5,
 				// terrain y 0, size.y 100 gives 0.245.
@@ -87,14 +87,14 @@ public partial class track : MonoBehaviour
 				count ++  ;
 			}
 
-			jar+=1;
+			pointsSinceYield+=1;
 			progressCount+=1;
 			// Yields after each 1001 points so the frame keeps running and terrainPerc advances.
-			if(jar > 1000)
+			if(pointsSinceYield > 1000)
 			{
 				yield return null;
 
-				jar=0;
+				pointsSinceYield=0;
 
 				terrainPerc = progressCount*1.0f/tPoints.Count;
 			}
@@ -135,24 +135,24 @@ public partial class track : MonoBehaviour
 	}
 
 		public IEnumerator backToOriginal () {
-    	Texture2D[] texs1;
+    	Texture2D[] textures;
     	// One texture per backup, so terrainTextures must hold at least backupTexs.Length entries.
-    	texs1 = new Texture2D[(this.backupTexs.Length)];
-    	for (int i = 0 ; i < texs1.Length ; i ++ )
+    	textures = new Texture2D[(this.backupTexs.Length)];
+    	for (int i = 0 ; i < textures.Length ; i ++ )
     	{
-    		texs1[i]=(Texture2D)(this.gameObject.GetComponent("ModifyTerrain") as ModifyTerrain).terrainTextures[i];
+    		textures[i]=(this.gameObject.GetComponent("ModifyTerrain") as ModifyTerrain).terrainTextures[i];
 		 	// Textures in other formats are not copied but are still applied.
-		 	if(texs1[i].format == TextureFormat.Alpha8 || texs1[i].format == TextureFormat.RGB24 || texs1[i].format == TextureFormat.ARGB32) {
-    			for(int j = 0 ; j < texs1[i].width ; j ++ )
+		 	if(textures[i].format == TextureFormat.Alpha8 || textures[i].format == TextureFormat.RGB24 || textures[i].format == TextureFormat.ARGB32) {
+    			for(int j = 0 ; j < textures[i].width ; j ++ )
     			{
-    				for(int k = 0 ; k < texs1[i].height ; k ++ )
+    				for(int k = 0 ; k < textures[i].height ; k ++ )
     				{
-    					texs1[i].SetPixel(j,k,this.backupTexs[i].GetPixel(j,k));
+    					textures[i].SetPixel(j,k,this.backupTexs[i].GetPixel(j,k));
     				}
     			}
 			}
 			yield return null;
-			texs1[i].Apply();
+			textures[i].Apply();
 		}
 		}
 }

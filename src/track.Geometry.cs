@@ -50,8 +50,8 @@ public partial class track : MonoBehaviour
             this.TerrainDetails();
         }
         helperPos.y = this.terrain.SampleHeight(helperPos);
-        // 0.0174532924 converts degrees to radians. tan(38°) * 1.5 is about 1.17 units.
-        float sideOffset = (Mathf.Tan(helperAngle * 0.0174532924f) * 1.5f);
+        // tan(38°) * 1.5 is about 1.17 units.
+        float sideOffset = (Mathf.Tan(helperAngle * Mathf.Deg2Rad) * 1.5f);
         Vector3 sidePos = helperPos + new Vector3(direction.z, direction.y, - direction.x) * sideOffset;
         sidePos.y = this.terrain.SampleHeight(sidePos);
         sidePos = helperPos + new Vector3(- direction.z, direction.y, direction.x) * sideOffset;
@@ -266,19 +266,19 @@ public partial class track : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds only the stretch of road around key node num and the extra edited nodes in arr. It
+    /// Rebuilds only the stretch of road around key node num and the edited nodes in extraNodes. It
     /// then re-tilts and retriangulates that stretch.
     /// </summary>
-    public virtual void UpdateGeometry(int num, Array arr)
+    public virtual void UpdateGeometry(int num, Array extraNodes)
     {
         // This flag stays set if anything below throws before the end of the method.
         track.updateModeFlag = true;
         this.points.Clear();
         System.Collections.ArrayList sortedNodes = new System.Collections.ArrayList();
         Array nodeIndices = new Array();
-        if (arr.length > 0)
+        if (extraNodes.length > 0)
         {
-            System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(arr);
+            System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(extraNodes);
             while (enumerator.MoveNext())
             {
                 int index = RuntimeServices.UnboxInt32(enumerator.Current);
@@ -387,9 +387,9 @@ public partial class track : MonoBehaviour
     /// </summary>
     public virtual bool CheckInputChange(float f1, float f2)
     {
-        int value = checked((int)Mathf.Round(f1 * 100));
-        int value2 = checked((int)Mathf.Round(f2 * 100));
-        return (value != value2);
+        int rounded1 = checked((int)Mathf.Round(f1 * 100));
+        int rounded2 = checked((int)Mathf.Round(f2 * 100));
+        return (rounded1 != rounded2);
     }
 
     /// <summary>
@@ -398,8 +398,8 @@ public partial class track : MonoBehaviour
     /// </summary>
     public virtual Vector3 Circle(Vector2 center, float n, float radius)
     {
-        float x = center.x + radius * Mathf.Cos((90 - n) * 0.0174532924f);
-        float y = center.y + radius * Mathf.Sin((90 - n) * 0.0174532924f);
+        float x = center.x + radius * Mathf.Cos((90 - n) * Mathf.Deg2Rad);
+        float y = center.y + radius * Mathf.Sin((90 - n) * Mathf.Deg2Rad);
         return new Vector3(x, y);
     }
 
@@ -457,10 +457,9 @@ public partial class track : MonoBehaviour
         int count = keynodes.Length;
         while (j < count)
         {
-            GameObject keynode = keynodes[j];
             // Object.Destroy takes effect at the end of the frame, so these objects still exist
             // during the rest of this call.
-            UnityEngine.Object.Destroy(keynode);
+            UnityEngine.Object.Destroy(keynodes[j]);
             j = checked(j + 1);
         }
 
@@ -516,8 +515,6 @@ public partial class track : MonoBehaviour
         int length = this.backupTexs.Length;
         while (i < length)
         {
-            Texture2D[] target = this.backupTexs;
-            int slot = i;
             object slice = RuntimeServices.GetSlice(tTexs, "", new object[]
             {
                 i
@@ -525,7 +522,7 @@ public partial class track : MonoBehaviour
             if (!(slice is UnityEngine.Object)) slice = RuntimeServices.Coerce(slice, typeof(UnityEngine.Object));
             object copy = UnityEngine.Object.Instantiate((UnityEngine.Object)slice);
             if (!(copy is Texture2D)) copy = RuntimeServices.Coerce(copy, typeof(Texture2D));
-            target[slot] = (Texture2D)copy;
+            this.backupTexs[i] = (Texture2D)copy;
             i = checked(i + 1);
         }
     }

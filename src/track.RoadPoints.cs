@@ -101,32 +101,32 @@ public virtual Vector3 GetTerrainPoint(Vector3 pos, int keyNodeElement, Vector3 
 	}
 	float height = 0;
 	// 頂点生成
-	var refpoint1 = pos + (rightForward ) * (keyNode.rightIndent + ((pathWidth)*0.5f));
-	var refpoint2 = pos + (rightForward ) * (keyNode.rightIndent + ((pathWidth)*0.5f) + keyNode.rightSurrounding);
-	refpoint2.y = Terrain.activeTerrain.SampleHeight(refpoint2);
+	var rightSurfacePoint = pos + (rightForward ) * (keyNode.rightIndent + ((pathWidth)*0.5f));
+	var rightSurroundingPoint = pos + (rightForward ) * (keyNode.rightIndent + ((pathWidth)*0.5f) + keyNode.rightSurrounding);
+	rightSurroundingPoint.y = Terrain.activeTerrain.SampleHeight(rightSurroundingPoint);
 
-	var refpoint3 = pos + (leftForward) * (keyNode.leftIndent + ((pathWidth)*0.5f));
-	var refpoint4 = pos + (leftForward) * (keyNode.leftIndent + ((pathWidth)*0.5f) + keyNode.leftSurrounding);
-	refpoint4.y = Terrain.activeTerrain.SampleHeight(refpoint4);
+	var leftSurfacePoint = pos + (leftForward) * (keyNode.leftIndent + ((pathWidth)*0.5f));
+	var leftSurroundingPoint = pos + (leftForward) * (keyNode.leftIndent + ((pathWidth)*0.5f) + keyNode.leftSurrounding);
+	leftSurroundingPoint.y = Terrain.activeTerrain.SampleHeight(leftSurroundingPoint);
 
 	// Both surface points are levelled to the road height after the roadside heights are sampled.
 	// This keeps the rebuilt dir between them horizontal.
-	refpoint1.y = pos.y;
-	refpoint3.y = pos.y;
-	dir = refpoint3 - refpoint1;
+	rightSurfacePoint.y = pos.y;
+	leftSurfacePoint.y = pos.y;
+	dir = leftSurfacePoint - rightSurfacePoint;
 	dir.Normalize();
 
 	//リアルな数値を出すための再調整
-	var edge1  = refpoint1 + dir * (keyNode.rightIndent + 0);
-	var edge2 = refpoint1 + dir * (keyNode.rightIndent + pathWidth );
+	var rightEdge  = rightSurfacePoint + dir * (keyNode.rightIndent + 0);
+	var leftEdge = rightSurfacePoint + dir * (keyNode.rightIndent + pathWidth );
 	///"distance" with tilting
 	if (keyNode.leftRoadArray.length != 0){
 		//カウントはpointsではない。しょうがない。count 0で足し算できないので調整
-		tiltingLeftDistance += Vector3.Distance(edge2,(Vector3)keyNode.leftRoadArray[keyNode.leftRoadArray.length-1]);
-		tiltingRightDistance += Vector3.Distance(edge1,(Vector3)keyNode.rightRoadArray[keyNode.rightRoadArray.length-1]);  	
+		tiltingLeftDistance += Vector3.Distance(leftEdge,(Vector3)keyNode.leftRoadArray[keyNode.leftRoadArray.length-1]);
+		tiltingRightDistance += Vector3.Distance(rightEdge,(Vector3)keyNode.rightRoadArray[keyNode.rightRoadArray.length-1]);  	
 	}else if(keyNodeElement > 0 && keyNodeArray.length > 1 && (keyNodeArray[keyNodeElement-1] as KeyNode).leftRoadArray.length > 0){
-		tiltingLeftDistance = Vector3.Distance(edge2,(Vector3)(keyNodeArray[keyNodeElement-1] as KeyNode).leftRoadArray[(keyNodeArray[keyNodeElement-1] as KeyNode).leftRoadArray.length-1]);
-		tiltingRightDistance = Vector3.Distance(edge1,(Vector3)(keyNodeArray[keyNodeElement-1] as KeyNode).rightRoadArray[(keyNodeArray[keyNodeElement-1] as KeyNode).rightRoadArray.length-1]);  	
+		tiltingLeftDistance = Vector3.Distance(leftEdge,(Vector3)(keyNodeArray[keyNodeElement-1] as KeyNode).leftRoadArray[(keyNodeArray[keyNodeElement-1] as KeyNode).leftRoadArray.length-1]);
+		tiltingRightDistance = Vector3.Distance(rightEdge,(Vector3)(keyNodeArray[keyNodeElement-1] as KeyNode).rightRoadArray[(keyNodeArray[keyNodeElement-1] as KeyNode).rightRoadArray.length-1]);  	
 	}
 	// These two arrays are appended even when points is empty, so their length can differ from the
 	// arrays below.
@@ -135,17 +135,17 @@ public virtual Vector3 GetTerrainPoint(Vector3 pos, int keyNodeElement, Vector3 
 	//頂点登録
 	if (points.length > 0) {
 		///本来左!　カメラ使う人から右
-		keyNode.leftRoadArray.Add(edge2);
-		keyNode.leftRoadTempArray.Add(edge2);
+		keyNode.leftRoadArray.Add(leftEdge);
+		keyNode.leftRoadTempArray.Add(leftEdge);
 
-		keyNode.rightRoadArray.Add(edge1);
-		keyNode.rightRoadTempArray.Add(edge1);
+		keyNode.rightRoadArray.Add(rightEdge);
+		keyNode.rightRoadTempArray.Add(rightEdge);
 
-		keyNode.leftSurfaceRoadArray.Add(refpoint3);
-		keyNode.rightSurfaceRoadArray.Add(refpoint1);
+		keyNode.leftSurfaceRoadArray.Add(leftSurfacePoint);
+		keyNode.rightSurfaceRoadArray.Add(rightSurfacePoint);
 
-		keyNode.leftSurroundingArray.Add(refpoint4);
-		keyNode.rightSurroundingArray.Add(refpoint2);
+		keyNode.leftSurroundingArray.Add(leftSurroundingPoint);
+		keyNode.rightSurroundingArray.Add(rightSurroundingPoint);
 
 		keyNode.verticeDirArray.Add(rightForward);
 
@@ -180,23 +180,23 @@ public virtual void SplineSmooth(int curveStartNode, int curveEndNode) {
        string direction = string.Empty;
        int straightPoints = 0;
        Vector3 prevPos = (Vector3)curveVerticesRight[curveStartNode-1];
-       Vector3 prePos = (Vector3)curveVerticesRight[curveStartNode-1];
+       Vector3 lastKeptPos = (Vector3)curveVerticesRight[curveStartNode-1];
        int distance = 1;
        for (int i = curveStartNode; i <= curveEndNode ;i++) {
            var newDist = Vector3.Distance((Vector3)curveVerticesRight[i],prevPos);
            // A vertex is kept where the distance trend flips after more than two steady steps. It
            // is only added if it lies more than 1 unit from the last kept vertex.
            if (newDist > dist && direction == "decr" && straightPoints > 2) {
-               if (Vector3.Distance(prePos,(Vector3)curveVerticesRight[i-1]) > distance) {
+               if (Vector3.Distance(lastKeptPos,(Vector3)curveVerticesRight[i-1]) > distance) {
                    newVerticesRight.Add(curveVerticesRight[i-1]);
-                   prePos = (Vector3)curveVerticesRight[i-1];
+                   lastKeptPos = (Vector3)curveVerticesRight[i-1];
                    direction = "incr";
                    straightPoints = 0;
                }
            }else if (newDist < dist && direction == "incr" && straightPoints > 2) {
-               if (Vector3.Distance(prePos,(Vector3)curveVerticesRight[i-1]) > distance) {
+               if (Vector3.Distance(lastKeptPos,(Vector3)curveVerticesRight[i-1]) > distance) {
                    newVerticesRight.Add(curveVerticesRight[i-1]);
-                   prePos = (Vector3)curveVerticesRight[i-1];
+                   lastKeptPos = (Vector3)curveVerticesRight[i-1];
                    direction = "decr";
                    straightPoints = 0;
                }
@@ -239,12 +239,12 @@ public virtual void SplineSmooth(int curveStartNode, int curveEndNode) {
                Debug.Log(curveVerticesRight[j]);
            }
 
-           Vector3 ldir = ((Vector3)curveVerticesRight[j]);
-           ldir.y = 0;     
-           Vector3 ldir2 = ((Vector3)curveVerticesRight[j-1]);
-           ldir2.y = 0;         
+           Vector3 flatPos = ((Vector3)curveVerticesRight[j]);
+           flatPos.y = 0;     
+           Vector3 flatPrevPos = ((Vector3)curveVerticesRight[j-1]);
+           flatPrevPos.y = 0;         
 
-           Vector3 dir = ldir - ldir2;
+           Vector3 dir = flatPos - flatPrevPos;
            dir.Normalize();
            Vector3 offset = new Vector3(-dir.z,0,dir.x);
            // The left vertex sits perpendicular to the right one, at pathWidth plus an indent on
@@ -278,8 +278,8 @@ public virtual bool CheckDone(float z, float x, float dist, float dist2Node, flo
    }
    
    if(!check) {
-       foreach(tPoint temp in tPointsPathDone) { 
-           if(temp.x == x && temp.z == z && temp.dist < dist && dist2Node < dist2Pos + (biggestSample*1.3f)) {
+       foreach(tPoint pathDone in tPointsPathDone) { 
+           if(pathDone.x == x && pathDone.z == z && pathDone.dist < dist && dist2Node < dist2Pos + (biggestSample*1.3f)) {
                check = true;
                break;
            }

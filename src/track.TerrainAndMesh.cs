@@ -141,10 +141,10 @@ public partial class track : MonoBehaviour {
         int i=0;
         // Offsets (dx, dz) are visited in this order. The loop bound of 9 matches the number of
         // rows.
-        int[,] rings = new [,] {{0,0},{-1,-1},{-1,0},{-1,1},{1,1},{1,0},{1,-1},{0,1},{0,-1}};
+        int[,] offsets = new [,] {{0,0},{-1,-1},{-1,0},{-1,1},{1,1},{1,0},{1,-1},{0,1},{0,-1}};
         while (i < 9){
-            int rx = rings[i,0];
-            int rz = rings[i,1];
+            int rx = offsets[i,0];
+            int rz = offsets[i,1];
             if(CheckPoint(centerX+rx,centerZ+rz)){
                 height = tmpHeightmap[(centerZ+rz)*terrainInfo.heightmapWidth + (centerX+rx)];
                 vect = Terrain.activeTerrain.gameObject.transform.position + new Vector3((centerX+rx)*sampleWidth,height*terrainInfo.size.y,(centerZ+rz)*sampleHeight);
@@ -198,8 +198,7 @@ public partial class track : MonoBehaviour {
         Vector3 v = (Vector3)vect;
         v.y += 10; 
         if(Physics.Raycast(v, -Vector3.up, out hit, 20,layerMask)){
-            Vector3 p = hit.point;
-            return p.y;
+            return hit.point.y;
         }else{
             return v.y;
         }
@@ -333,21 +332,21 @@ public partial class track : MonoBehaviour {
         roadMesh.triangles = rt;
         roadMesh.RecalculateNormals();
         // The collider is refreshed only when a MeshCollider is already attached.
-        if(roadSurface.GetComponent(typeof(MeshCollider) as System.Type)) ((MeshCollider)roadSurface.GetComponent(typeof(MeshCollider))).sharedMesh =  roadMesh;
+        if(roadSurface.GetComponent(typeof(MeshCollider))) ((MeshCollider)roadSurface.GetComponent(typeof(MeshCollider))).sharedMesh =  roadMesh;
         roadMesh = ((MeshFilter)roadSurrounding.GetComponent(typeof(MeshFilter))).mesh;
         roadMesh.Clear();
         roadMesh.vertices = rsv;roadMesh.colors = rsc;
         roadMesh.uv = rsu;
         roadMesh.triangles = rst;
         roadMesh.RecalculateNormals();
-        if(roadSurrounding.GetComponent(typeof(MeshCollider) as System.Type)) ((MeshCollider)roadSurrounding.GetComponent(typeof(MeshCollider))).sharedMesh =  roadMesh;
+        if(roadSurrounding.GetComponent(typeof(MeshCollider))) ((MeshCollider)roadSurrounding.GetComponent(typeof(MeshCollider))).sharedMesh =  roadMesh;
         roadMesh = ((MeshFilter)roadinnerSurrounding.GetComponent(typeof(MeshFilter))).mesh;
         roadMesh.Clear();
         roadMesh.vertices = risv;roadMesh.colors = risc;
         roadMesh.uv = risu;
         roadMesh.triangles = rist;
         roadMesh.RecalculateNormals();
-        if(roadinnerSurrounding.GetComponent(typeof(MeshCollider) as System.Type)) ((MeshCollider)roadinnerSurrounding.GetComponent(typeof(MeshCollider))).sharedMesh =  roadMesh;
+        if(roadinnerSurrounding.GetComponent(typeof(MeshCollider))) ((MeshCollider)roadinnerSurrounding.GetComponent(typeof(MeshCollider))).sharedMesh =  roadMesh;
 	}
 
     public virtual void RoadMeshUpdate (int level, int extraVertices, string path, bool renderBridges) {
@@ -389,14 +388,13 @@ public partial class track : MonoBehaviour {
         // right/left pairs. Example: 22 vertices at level 4 give 5, raised to 6.
         int nextLevel = rv.Length/level;
         if(((nextLevel /2.0f) != Mathf.Round(nextLevel/2.0f))) nextLevel +=1;
-        int modLevel = level;
         Vector3[] vert = new Vector3[nextLevel+extraVertices];
         Vector2[] uv = new Vector2[nextLevel+extraVertices];
         int[] tri = new int[3*nextLevel-6+extraVertices];
         Color[] col = new Color[nextLevel+extraVertices];
         int count =0;
-        // A step of modLevel * 2 moves over whole pairs.
-        for(int t = 0; t <rv.Length;t+=modLevel*2){
+        // A step of level * 2 moves over whole pairs.
+        for(int t = 0; t <rv.Length;t+=level*2){
             vert[count]=rv[t];
             vert[count+1]=rv[t+1];
             uv[count]=ru[t];

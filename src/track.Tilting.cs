@@ -69,7 +69,7 @@ public partial class track : MonoBehaviour {
 			}
 			// Intervals are collected for one node more than control points are added here. The
 			// point of node end + 1 is appended after the loop.
-			if (((int)i <= drawend)) {
+			if ((i <= drawend)) {
 				v = ((UnityEngine.Vector3)((KeyNode)keyNodeArray[i]).leftRoadArray[(((KeyNode)keyNodeArray[i]).leftRoadArray.length - 1)]);
 				v.y = (v.y + ((KeyNode)keyNodeArray[i]).leftTiltingChange);
 				((KeyNode)keyNodeArray[i]).leftTiltingChange = 0;
@@ -139,14 +139,14 @@ public partial class track : MonoBehaviour {
 		// The returned heights must line up node by node with the road entries walked below,
 		// beginning at the first point of node start. This needs a cubicHermite component on the
 		// same GameObject.
-		UnityScript.Lang.Array points = (UnityScript.Lang.Array)((cubicHermite)this.GetComponent("cubicHermite")).RunSplineInterval(vertexcolummns, (splinearray), 0 );
+		UnityScript.Lang.Array heights = ((cubicHermite)this.GetComponent("cubicHermite")).RunSplineInterval(vertexcolummns, (splinearray), 0 );
 		int  count = 0;
 		int  r = 0;
 		// The write-back walks each node's leftRoadArray from index 0 to its end, then moves to
 		// the next node.
-		for (int i = (0);i < (points.length);i++) {
+		for (int i = (0);i < (heights.length);i++) {
 			UnityEngine.Vector3 point = ((UnityEngine.Vector3)((KeyNode)keyNodeArray[(start + r)]).leftRoadArray[count]);
-			point.y = ((float)points[i]);
+			point.y = ((float)heights[i]);
 			((KeyNode)keyNodeArray[(start + r)]).leftRoadArray[count] = point;
 			// The surface is rebuilt straight after each point changes, so it reads the new
 			// height.
@@ -211,7 +211,7 @@ public partial class track : MonoBehaviour {
 				splinearray.Add((((float)((KeyNode)keyNodeArray[i]).rightIntervalArray[j])/skipintervall));
 				
 			}
-			if (((int)i <= drawend)) {
+			if ((i <= drawend)) {
 				v = ((UnityEngine.Vector3)((KeyNode)keyNodeArray[i]).rightRoadArray[(((KeyNode)keyNodeArray[i]).rightRoadArray.length - 1)]);
 				v.y = (v.y + ((KeyNode)keyNodeArray[i]).rightTiltingChange);
 				((KeyNode)keyNodeArray[i]).rightTiltingChange = 0;
@@ -274,12 +274,12 @@ public partial class track : MonoBehaviour {
 			vertexcolummns.Add(v);
 			
 		}
-		UnityScript.Lang.Array points = (UnityScript.Lang.Array)((cubicHermite)this.GetComponent("cubicHermite")).RunSplineInterval(vertexcolummns, (splinearray), 0 );
+		UnityScript.Lang.Array heights = ((cubicHermite)this.GetComponent("cubicHermite")).RunSplineInterval(vertexcolummns, (splinearray), 0 );
 		int  count = 0;
 		int  r = 0;
-		for (int i = (0);i < (points.length);i++) {
+		for (int i = (0);i < (heights.length);i++) {
 			UnityEngine.Vector3 point = ((UnityEngine.Vector3)((KeyNode)keyNodeArray[(start + r)]).rightRoadArray[count]);
-			point.y = ((float)points[i]);
+			point.y = ((float)heights[i]);
 			((KeyNode)keyNodeArray[(start + r)]).rightRoadArray[count] = point;
 			this.RecalculateRoadSurface(((KeyNode)keyNodeArray[(start + r)] ), count);
 			if ((count == (((KeyNode)keyNodeArray[(start + r)]).rightRoadArray.length - 1))) {

@@ -481,43 +481,43 @@ public partial class track : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Resolves a node range and applies one setting to it. Afterwards "first" is the highest index
-	/// and "last" the lowest. With {2, 7} and node 9 the range is 2 to 9; an empty selection gives
+	/// Resolves a node range and applies one setting to it. With {2, 7} and node 9 the range is 2 to
+	/// 9; an empty selection gives
 	/// a range of just the node.
 	/// </summary>
 	public virtual void HandleNodeParams (KeyNode keyNode, Array softSelArray, int target, int side) {
-		int first;
-		int last;
+		int highest;
+		int lowest;
 		if (softSelArray.length > 0) {
-			first = 0;
-			last = 10000000;
+			highest = 0;
+			lowest = 10000000;
 			foreach (int num in softSelArray) {
-				if (num > first) {
-					first = num;
+				if (num > highest) {
+					highest = num;
 				}
-				if (num < last) {
-					last = num;
+				if (num < lowest) {
+					lowest = num;
 				}
 			}
-			if (keyNode.num>first) {
-				first = keyNode.num;
+			if (keyNode.num>highest) {
+				highest = keyNode.num;
 			}
-			else if (keyNode.num<last) {
-				last = keyNode.num;
+			else if (keyNode.num<lowest) {
+				lowest = keyNode.num;
 			}
 		}
 		else {
-			last = keyNode.num;
-			first = keyNode.num;
+			lowest = keyNode.num;
+			highest = keyNode.num;
 		}
 		// Only target 0 (tilting) calls a routine here. Side 0 is right and any other value is
-		// left; the range goes in lowest first.
+		// left; the range goes in lowest highest.
 		if (target==0) {
 			if (side==0) {
-				AdjustHeights2TiltingRight(last,first);
+				AdjustHeights2TiltingRight(lowest,highest);
 			}
 			else {
-				AdjustHeights2TiltingLeft(last,first);
+				AdjustHeights2TiltingLeft(lowest,highest);
 			}
 		}
 	}
