@@ -22,12 +22,11 @@ public class blur : MonoBehaviour
 	// alpha array for smoothing
 	public blur()
 	{
-		float var_0 = 0f;
 		// Kernels are square and stored row by row, read with counter = i * size + j. The centre
 		// weight is 1, so road pixels stay opaque. level1 is 3x3, level2 5x5, level3 7x7.
-		level1 = new float[] { var_0, 0.5f, var_0, 0.5f, 1f, 0.5f, var_0, 0.5f, var_0 };
-		level2 = new float[] { var_0, 0.125f, 0.25f, 0.125f, var_0, 0.125f, 0.25f, 0.5f, 0.25f, 0.125f, 0.25f, 0.5f, 1f, 0.5f, 0.25f, 0.125f, 0.25f, 0.5f, 0.25f, 0.125f, var_0, 0.125f, 0.25f, 0.125f, var_0 };
-		level3 = new float[] { var_0, var_0, 0.0625f, 0.125f, 0.0625f, var_0, var_0, var_0, 0.0875f, 0.1875f, 0.25f, 0.1875f, 0.0875f, var_0, 0.0625f, 0.1875f, 0.375f, 0.5f, 0.375f, 0.1875f, 0.0625f, 0.125f, 0.25f, 0.5f, 1f, 0.5f, 0.25f, 0.125f, 0.0625f, 0.1875f, 0.375f, 0.5f, 0.375f, 0.1875f, 0.0625f, var_0, 0.0875f, 0.1875f, 0.25f, 0.1875f, 0.0875f, var_0, var_0, var_0, 0.0625f, 0.125f, 0.0625f, var_0, var_0 };
+		level1 = new float[] { 0f, 0.5f, 0f, 0.5f, 1f, 0.5f, 0f, 0.5f, 0f };
+		level2 = new float[] { 0f, 0.125f, 0.25f, 0.125f, 0f, 0.125f, 0.25f, 0.5f, 0.25f, 0.125f, 0.25f, 0.5f, 1f, 0.5f, 0.25f, 0.125f, 0.25f, 0.5f, 0.25f, 0.125f, 0f, 0.125f, 0.25f, 0.125f, 0f };
+		level3 = new float[] { 0f, 0f, 0.0625f, 0.125f, 0.0625f, 0f, 0f, 0f, 0.0875f, 0.1875f, 0.25f, 0.1875f, 0.0875f, 0f, 0.0625f, 0.1875f, 0.375f, 0.5f, 0.375f, 0.1875f, 0.0625f, 0.125f, 0.25f, 0.5f, 1f, 0.5f, 0.25f, 0.125f, 0.0625f, 0.1875f, 0.375f, 0.5f, 0.375f, 0.1875f, 0.0625f, 0f, 0.0875f, 0.1875f, 0.25f, 0.1875f, 0.0875f, 0f, 0f, 0f, 0.0625f, 0.125f, 0.0625f, 0f, 0f };
 
 	}
 

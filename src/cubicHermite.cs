@@ -49,10 +49,10 @@ public class cubicHermite : MonoBehaviour
 	public virtual Vector3 GetHermite ( Vector3 p0, Vector3 m0, Vector3 p1, Vector3 m1, float t  ){
 		float INTpow2 = t*t;
     	float INTpow3 = INTpow2 * t;
-    	float var_hX = ( 2f * INTpow3 - 3f *  INTpow2 + 1f ) *  p0.x + ( INTpow3 - 2f * INTpow2 + t ) * m0.x + ( -2f * INTpow3 + 3f * INTpow2 ) * p1.x + ( INTpow3 - INTpow2 ) * m1.x;
-    	float var_hY = ( 2f * INTpow3 - 3f *  INTpow2 + 1f ) *  p0.y + ( INTpow3 - 2f * INTpow2 + t ) * m0.y + ( -2f * INTpow3 + 3f * INTpow2 ) * p1.y + ( INTpow3 - INTpow2 ) * m1.y;
-    	float var_hZ = ( 2f * INTpow3 - 3f *  INTpow2 + 1f ) *  p0.z + ( INTpow3 - 2f * INTpow2 + t ) * m0.z + ( -2f * INTpow3 + 3f * INTpow2 ) * p1.z + ( INTpow3 - INTpow2 ) * m1.z;
-   		return new Vector3( var_hX,var_hY,var_hZ );
+    	float hX = ( 2f * INTpow3 - 3f *  INTpow2 + 1f ) *  p0.x + ( INTpow3 - 2f * INTpow2 + t ) * m0.x + ( -2f * INTpow3 + 3f * INTpow2 ) * p1.x + ( INTpow3 - INTpow2 ) * m1.x;
+    	float hY = ( 2f * INTpow3 - 3f *  INTpow2 + 1f ) *  p0.y + ( INTpow3 - 2f * INTpow2 + t ) * m0.y + ( -2f * INTpow3 + 3f * INTpow2 ) * p1.y + ( INTpow3 - INTpow2 ) * m1.y;
+    	float hZ = ( 2f * INTpow3 - 3f *  INTpow2 + 1f ) *  p0.z + ( INTpow3 - 2f * INTpow2 + t ) * m0.z + ( -2f * INTpow3 + 3f * INTpow2 ) * p1.z + ( INTpow3 - INTpow2 ) * m1.z;
+   		return new Vector3( hX,hY,hZ );
 	}
 	
 	// loops through nodes in tract and sets a keynode array from it
@@ -60,7 +60,7 @@ public class cubicHermite : MonoBehaviour
 		maxAngle = 10;
 		int counter = 0;
 		Vector3 node = new Vector3();
-		track myTrack = (track) (Component) GetComponent("track");
+		track myTrack = (track) GetComponent("track");
 		Array nodeArray = new Array();
 
 		points.Clear();
@@ -116,18 +116,17 @@ public class cubicHermite : MonoBehaviour
 	// calculates actual position for any time in spline
 	public virtual Vector3 GetCubicHermitePos ( Vector3 P0, Vector3 P1, Vector3 P2, Vector3 P3, float t, float tension  )
 	{
-		float var_INTpow2 = t * t;
-		float var_INTpow3 = var_INTpow2 * t;
+		float INTpow2 = t * t;
+		float INTpow3 = INTpow2 * t;
 		// Tangents come from the neighbours, and tension 0.5 gives Catmull-Rom. The curve runs
 		// from P1 at t = 0 to P2 at t = 1.
-		Vector3 var_m0 = tension * ( P2 - P0 );
-		Vector3 var_m1 = tension * ( P3 - P1 );
-		float var_K1 = 2f * var_INTpow3 - 3f * var_INTpow2 + 1f;
-		float var_K2 = -2f * var_INTpow3 + 3f * var_INTpow2;
-		float var_K3 = var_INTpow3 - 2f * var_INTpow2 + t;
-		float var_K4 = var_INTpow3 - var_INTpow2;
-		Vector3 var_Position = var_K1 * P1 + var_K2 * P2 + var_K3 * var_m0 + var_K4 * var_m1;
-		return var_Position;
+		Vector3 m0 = tension * ( P2 - P0 );
+		Vector3 m1 = tension * ( P3 - P1 );
+		float K1 = 2f * INTpow3 - 3f * INTpow2 + 1f;
+		float K2 = -2f * INTpow3 + 3f * INTpow2;
+		float K3 = INTpow3 - 2f * INTpow2 + t;
+		float K4 = INTpow3 - INTpow2;
+		return K1 * P1 + K2 * P2 + K3 * m0 + K4 * m1;
 	}
 	
 	// gets the points to render based on the hermite spline, they are added to an array which is the road that is rendered in play
@@ -206,14 +205,14 @@ public class cubicHermite : MonoBehaviour
 		Vector3 lastPosition;
 
 		if ( doReset ) {
-        	lastPosition = ((Vector3) ((KeyNode) track.keyNodeArray[0]).position);
+        	lastPosition = (((KeyNode) track.keyNodeArray[0]).position);
 		}
 		else if ( tr == null || tr.length == 0 ){
 			if ( track.keyNodeArray.length > 3){
 				lastPosition = (Vector3) (((KeyNode) track.keyNodeArray[track.keyNodeArray.length-3]).pointsArray[((KeyNode) track.keyNodeArray[track.keyNodeArray.length-3]).pointsArray.length-1]);
 			}
 			else if (track.keyNodeArray.length > 0){
-				lastPosition = ((Vector3) ((KeyNode) track.keyNodeArray[0]).position);
+				lastPosition = (((KeyNode) track.keyNodeArray[0]).position);
 			}
 			else{
 				lastPosition = Vector3.zero;
@@ -224,7 +223,7 @@ public class cubicHermite : MonoBehaviour
 				lastPosition = (Vector3) (((KeyNode) track.keyNodeArray[start]).pointsArray[((KeyNode) track.keyNodeArray[start]).pointsArray.length-1]);
 			}
 			else if ( track.keyNodeArray.length >= 0 ){
-				lastPosition = (Vector3) (( (KeyNode) track.keyNodeArray[0]).position);
+				lastPosition = (( (KeyNode) track.keyNodeArray[0]).position);
 			}
 			else{
 				lastPosition = Vector3.zero;
@@ -265,12 +264,12 @@ public class cubicHermite : MonoBehaviour
 		}
 		
 		if (flyby == false){
-			((track) (Component) GetComponent("track")).StartActionAfterSpline(points, lastPosition);
+			((track) GetComponent("track")).StartActionAfterSpline(points, lastPosition);
 			transform.position = new Vector3( 0,0,0 );
 		}
 		else{
 			flyby = false;
-			StartCoroutine(((track) (Component) GetComponent("track")).ResetCamAfterFlyby(true));
+			StartCoroutine(((track) GetComponent("track")).ResetCamAfterFlyby(true));
 		}
 		return null;
 	}
@@ -292,8 +291,7 @@ public class cubicHermite : MonoBehaviour
 			// It must not be empty.
 			while (flag == false){
 				t = System.Convert.ToSingle(intervalArray[k]);
-				float timeincr = t;
-				Vector3 pt1 = GetCubicHermitePos((Vector3) ndArray[i-1],(Vector3) ndArray[i], (Vector3) ndArray[i+1],(Vector3) ndArray[i+2], timeincr, tens);
+				Vector3 pt1 = GetCubicHermitePos((Vector3) ndArray[i-1],(Vector3) ndArray[i], (Vector3) ndArray[i+1],(Vector3) ndArray[i+2], t, tens);
 				if (returnType == 0){
 					distArray.Add(pt1.y);
 				}else{
@@ -369,7 +367,7 @@ public class cubicHermite : MonoBehaviour
 					flag = true;
 				}
 			}
-			StartCoroutine(((track) (Component) GetComponent("track")).ResetCamAfterFlyby(true));
+			StartCoroutine(((track) GetComponent("track")).ResetCamAfterFlyby(true));
 			
 		}
 	}

@@ -529,8 +529,8 @@ public partial class ModifyTerrain : MonoBehaviour
 	{
 		float myFloat = 0f;
 		
-		string textReader = Zipper.UnzipString(str);
-		if (textReader == null) {
+		string text = Zipper.UnzipString(str);
+		if (text == null) {
 			Debug.Log("Corrupted data detected, terrain import is cancelled!");
 			if (GUISettingss.selectionMode == 2) {
 				GUINavegation.StopGame();
@@ -540,7 +540,7 @@ public partial class ModifyTerrain : MonoBehaviour
 			yield break;
 		}
 		// "\n"[0] is the char '\n', matching the single-char Split overload.
-		Array linesArr = textReader.Split("\n"[0]);
+		Array linesArr = text.Split("\n"[0]);
 		if (linesArr.length < 3) {
 			Debug.Log("Corrupted data detected, terrain import is cancelled!");
 			if (GUISettingss.selectionMode == 2) {
@@ -564,8 +564,7 @@ public partial class ModifyTerrain : MonoBehaviour
 		}
 		
 		for (int i=0; i<numberofrays+2; i++) {
-			object obj = (object)arr[i];
-			string arri = (string)obj;
+			string arri = (string)arr[i];
 			if (float.TryParse(arri.Replace(",","."), System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out myFloat))
 				waypointx[i] = myFloat;
 			else {
@@ -593,8 +592,7 @@ public partial class ModifyTerrain : MonoBehaviour
 		}
 		
 		for (int i=0; i<numberofrays+2; i++) {
-			object obj = (object)arr[i];
-			string arri = (string)obj;
+			string arri = (string)arr[i];
 			if (float.TryParse(arri.Replace(",","."), System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out myFloat))
 				waypointy[i] = myFloat;
 			else {
@@ -616,8 +614,7 @@ public partial class ModifyTerrain : MonoBehaviour
 		float[]	heightData = new float[arr.length];
 		
 		for (int i=0; i<arr.length; i++) {
-			object obj = (object)arr[i];
-			string arri = (string)obj;
+			string arri = (string)arr[i];
 			if (float.TryParse(arri.Replace(",","."), System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.InvariantInfo, out myFloat))
 				heightData[i] = myFloat;
 			else {
