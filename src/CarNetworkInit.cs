@@ -46,9 +46,9 @@ public class CarNetworkInit : MonoBehaviour
         if (tCar < 0 || tCar >= CarSpawnPrefab.carTextures.Length || tCar >= CarSpawnPrefab.masks.Length
             || tColor < 0 || tColor >= CarSpawnPrefab.theColors.Length)
             yield break;
-        var myTexture = (Texture2D)CarSpawnPrefab.carTextures[tCar];
-        var myMask = (Texture2D)CarSpawnPrefab.masks[tCar];
-        var myColor = (Color)CarSpawnPrefab.theColors[tColor];
+        var myTexture = CarSpawnPrefab.carTextures[tCar];
+        var myMask = CarSpawnPrefab.masks[tCar];
+        var myColor = CarSpawnPrefab.theColors[tColor];
         var w = myTexture.width;
         var h = myTexture.height;
         var columnapixels = myMask.GetPixels(0);
@@ -74,26 +74,26 @@ public class CarNetworkInit : MonoBehaviour
         }
         else
         {
-            var forks = GameObject.Find("CarRemote");            
+            var remoteCar = GameObject.Find("CarRemote");            
             // The RPC can arrive before the remote car exists, so this polls once a frame with no
             // time limit.
-            while (!forks)
+            while (!remoteCar)
             {
                 yield return null;
-                forks = GameObject.Find("CarRemote");
+                remoteCar = GameObject.Find("CarRemote");
             }
                             
-            var childtransform = forks.transform.Find("Carroceria");
+            var childtransform = remoteCar.transform.Find("Carroceria");
             if(childtransform)
             {
                 var texturenew = new Texture2D(1024,1024);
                 // SetPixels needs exactly as many pixels as the new texture holds, so the source
                 // must be 1024 by 1024.
-                texturenew.SetPixels(((Texture2D)CarSpawnPrefab.carTextures[tCar]).GetPixels(0));
+                texturenew.SetPixels(CarSpawnPrefab.carTextures[tCar].GetPixels(0));
                 texturenew.Apply();                
-                MeshRenderer below = null;
-                below = (MeshRenderer)childtransform.GetComponentInChildren(typeof(MeshRenderer));
-                below.material.mainTexture = texturenew;
+                MeshRenderer bodyRenderer = null;
+                bodyRenderer = (MeshRenderer)childtransform.GetComponentInChildren(typeof(MeshRenderer));
+                bodyRenderer.material.mainTexture = texturenew;
 
                 var mytexturepixels = texturenew.GetPixels(0);
                 for(var x=0;x<w;x++)

@@ -31,8 +31,8 @@ public class CarSelector : UnityEngine.MonoBehaviour
         // Out-of-range results jump to the far end rather than wrapping by remainder: with 5 cars,
         // 0 plus -1 gives 4, and 4 plus 2 gives 0.
         GUISettingss.selectCar = checked(GUISettingss.selectCar + addition);
-        if (GUISettingss.selectCar < 0) GUISettingss.selectCar = checked(((System.Array)GUISettingss.Car).Length - 1);
-        if (GUISettingss.selectCar > checked(((System.Array)GUISettingss.Car).Length - 1)) GUISettingss.selectCar = 0;
+        if (GUISettingss.selectCar < 0) GUISettingss.selectCar = checked(GUISettingss.Car.Length - 1);
+        if (GUISettingss.selectCar > checked(GUISettingss.Car.Length - 1)) GUISettingss.selectCar = 0;
         renderer.material.SetTexture("_MainTex", normalText);
         isnormal = true;
     }

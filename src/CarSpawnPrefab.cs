@@ -80,14 +80,14 @@ public class CarSpawnPrefab : MonoBehaviour
         audio.Play();
         yield return new WaitForSeconds(0.5f);
         
-        var mmyycar = GameObject.Find("Car");
+        var playerCar = GameObject.Find("Car");
         // About a second after spawning, a car below the water level is put back at the marker
         // with its motion cleared.
-        if(mmyycar.transform.position.y < UnderwaterEffects.waterLevel){        
-            mmyycar.transform.position = transform.position;
-            mmyycar.transform.rotation = transform.rotation;
-            mmyycar.rigidbody.velocity = new Vector3(0,0,0);
-            mmyycar.rigidbody.angularVelocity = new Vector3(0,0,0);        
+        if(playerCar.transform.position.y < UnderwaterEffects.waterLevel){        
+            playerCar.transform.position = transform.position;
+            playerCar.transform.rotation = transform.rotation;
+            playerCar.rigidbody.velocity = new Vector3(0,0,0);
+            playerCar.rigidbody.angularVelocity = new Vector3(0,0,0);        
         }
         // This is set only after the water check. Until then, Update relies on altcreated.
         carcreated = true;
@@ -133,9 +133,9 @@ public class CarSpawnPrefab : MonoBehaviour
     {
         // Tints the shared texture in place, so every renderer using this car's texture shows the
         // paint. Each call blends again over already tinted pixels.
-        var myTexture = (Texture2D)carTextures[GUISettingss.selectCar];
-        var myMask = (Texture2D)masks[GUISettingss.selectCar];
-        var myColor = (Color)theColors[GUISettingss.selectedColor];
+        var myTexture = carTextures[GUISettingss.selectCar];
+        var myMask = masks[GUISettingss.selectCar];
+        var myColor = theColors[GUISettingss.selectedColor];
         var w = myTexture.width;
         var h = myTexture.height;
         var mytexturepixels = myTexture.GetPixels(0);

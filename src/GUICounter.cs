@@ -30,34 +30,34 @@ public class GUICounter : UnityEngine.MonoBehaviour
             if (!GUIQuabetix.server)
             {
                 yield return new UnityEngine.WaitForSeconds(1f);
-                ((UnityEngine.MonoBehaviour)this).StartCoroutine_Auto(((GUICounter)this).ApplyGlobalCounter("3"));
-                ((UnityEngine.Component)this).networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "3" });
+                StartCoroutine_Auto(ApplyGlobalCounter("3"));
+                networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "3" });
                 yield return new UnityEngine.WaitForSeconds(1f);
-                ((UnityEngine.MonoBehaviour)this).StartCoroutine_Auto(((GUICounter)this).ApplyGlobalCounter("2"));
-                ((UnityEngine.Component)this).networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "2" });
+                StartCoroutine_Auto(ApplyGlobalCounter("2"));
+                networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "2" });
                 yield return new UnityEngine.WaitForSeconds(1f);
-                ((UnityEngine.MonoBehaviour)this).StartCoroutine_Auto(((GUICounter)this).ApplyGlobalCounter("1"));
-                ((UnityEngine.Component)this).networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "1" });
+                StartCoroutine_Auto(ApplyGlobalCounter("1"));
+                networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "1" });
                 yield return new UnityEngine.WaitForSeconds(1f);
-                ((UnityEngine.MonoBehaviour)this).StartCoroutine_Auto(((GUICounter)this).ApplyGlobalCounter("GO"));
-                ((UnityEngine.Component)this).networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "GO" });
-                GUICounter.accelcontrol = (float)1;
+                StartCoroutine_Auto(ApplyGlobalCounter("GO"));
+                networkView.RPC("ApplyGlobalCounter", UnityEngine.RPCMode.Others, new System.Object[] { "GO" });
+                GUICounter.accelcontrol = 1;
                 yield return new UnityEngine.WaitForSeconds(1f);
-                ((UnityEngine.Component)this).guiText.text = (string)string.Empty;
+                guiText.text = string.Empty;
             }
         }
         else
         {
-            ((UnityEngine.Component)this).guiText.text = (string)"3";
+            guiText.text = "3";
             yield return new UnityEngine.WaitForSeconds(1f);
-            ((UnityEngine.Component)this).guiText.text = (string)"2";
+            guiText.text = "2";
             yield return new UnityEngine.WaitForSeconds(1f);
-            ((UnityEngine.Component)this).guiText.text = (string)"1";
+            guiText.text = "1";
             yield return new UnityEngine.WaitForSeconds(1f);
-            ((UnityEngine.Component)this).guiText.text = (string)"GO";
-            GUICounter.accelcontrol = (float)1;
+            guiText.text = "GO";
+            GUICounter.accelcontrol = 1;
             yield return new UnityEngine.WaitForSeconds(1f);
-            ((UnityEngine.Component)this).guiText.text = (string)string.Empty;
+            guiText.text = string.Empty;
         }
     }
 
@@ -65,7 +65,7 @@ public class GUICounter : UnityEngine.MonoBehaviour
     {
         if (CarSpawnPrefab.carcreated && this.notcounted)
         {
-            ((UnityEngine.MonoBehaviour)this).StartCoroutine_Auto(((GUICounter)this).CountBack());
+            StartCoroutine_Auto(CountBack());
             this.notcounted = false;
         }
     }
@@ -73,12 +73,12 @@ public class GUICounter : UnityEngine.MonoBehaviour
     [UnityEngine.RPC]
     public virtual System.Collections.IEnumerator ApplyGlobalCounter(string str)
     {
-        ((UnityEngine.Component)this).guiText.text = (string)str;
+        guiText.text = str;
         if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(str, "GO"))
         {
-            GUICounter.accelcontrol = (float)1;
+            GUICounter.accelcontrol = 1;
             yield return new UnityEngine.WaitForSeconds(1f);
-            ((UnityEngine.Component)this).guiText.text = (string)string.Empty;
+            guiText.text = string.Empty;
         }
     }
 

@@ -38,7 +38,7 @@ public class GUIRadar : MonoBehaviour
 		// Re-read every frame so the radar stays anchored 50 px above the bottom of the current
 		// camera view.
 		yradar = checked((int)(Camera.main.pixelRect.height - 50));
-		if ((bool)(UnityEngine.Object)mycar && (bool)(UnityEngine.Object)othercar)
+		if (mycar && othercar)
 		{
 			relative = mycar.InverseTransformPoint(othercar.position);
 			// World units are scaled by 1/10 so that the 50 px clamp in OnGUI covers 500 units.
@@ -50,11 +50,11 @@ public class GUIRadar : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		if (GUISettingss.selectionMode > 0 && (bool)(UnityEngine.Object)mycar && (bool)(UnityEngine.Object)othercar)
+		if (GUISettingss.selectionMode > 0 && mycar && othercar)
 		{
 			// The distance is clamped to the 50 px radius of the 100 px radar texture, so far
 			// rivals sit on the rim in their true direction.
-			float distance = Mathf.Clamp(new Vector2(relative.x, relative.z).magnitude, (float)0, (float)50);
+			float distance = Mathf.Clamp(new Vector2(relative.x, relative.z).magnitude, 0, 50);
 			float angle = Mathf.Atan2(relative.x, relative.z);
 			float pointX = distance * Mathf.Sin(angle);
 			float pointY = distance * Mathf.Cos(angle);

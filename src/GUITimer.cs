@@ -11,7 +11,7 @@ public class GUITimer : MonoBehaviour {
 		CheckPointsControl.currentnumber = 0;
 		CheckPointsControl.opponentnumber = 0;
 		finishtext.text = string.Empty;
-		if ((bool)finishCheckPoint) {
+		if (finishCheckPoint) {
 			// Drops the first two characters of the finish object's name and parses the rest, so
 			// "CP7" gives 7. A non-numeric remainder throws.
 			lastCP = int.Parse(finishCheckPoint.name.Substring(2, finishCheckPoint.name.Length - 2));
@@ -34,7 +34,7 @@ public class GUITimer : MonoBehaviour {
 		// For selectionGame below 2, lastCP is re-read from the finish object's name every frame,
 		// not only in Start.
 		if (GUISettingss.selectionGame < 2) {
-			if ((bool)finishCheckPoint) {
+			if (finishCheckPoint) {
 				lastCP = int.Parse(finishCheckPoint.name.Substring(2, finishCheckPoint.name.Length - 2));
 			}
 		}
@@ -147,9 +147,9 @@ public class GUITimer : MonoBehaviour {
 			}
 		}
 		if (onefinished) {
-			float show = Time.time - finishTime;
+			float sinceFinish = Time.time - finishTime;
 			// GUINavegation.finished is raised 10 seconds after the first finish is recorded.
-			if (!(show <= 10)) {
+			if (!(sinceFinish <= 10)) {
 				GUINavegation.finished = true;
 			}
 		}
