@@ -62,7 +62,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
         this.chatwindowRect = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 100), (float)(UnityEngine.Screen.height / 2 - 150), (float)(200), (float)(300));
         GUINavegation.messagenabler = true;
         GUINavegation.finished = false;
-        GUINavegation.winner = (object)string.Empty;
+        GUINavegation.winner = string.Empty;
         GUIAbout.coincharged = false;
         GUINavegation.checklicense = (object)false;
         if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityEngine.Application.loadedLevelName, "Settings"))
@@ -94,7 +94,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
         }
         if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityEngine.Application.loadedLevelName, "About") && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityEngine.Application.loadedLevelName, "Settings") && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityEngine.Application.loadedLevelName, "Instructions"))
         {
-            GUINavegation.gamebutton = (object)"New Game";
+            GUINavegation.gamebutton = "New Game";
             if (GUINavegation.showchat)
             {
                 if (UnityEngine.Input.GetKeyDown("return") || UnityEngine.Input.GetKeyDown("enter"))
@@ -108,7 +108,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
         }
         else
         {
-            GUINavegation.gamebutton = (object)"Game";
+            GUINavegation.gamebutton = "Game";
         }
     }
 
@@ -137,7 +137,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                 if (GUINavegation.showchat)
                 {
                     UnityEngine.GUI.skin = this.quabetixSkin;
-                    this.chatwindowRect = UnityEngine.GUI.Window(0, this.chatwindowRect, ((UnityEngine.GUI.WindowFunction)(this.ChatWindow)), "Chat");
+                    this.chatwindowRect = UnityEngine.GUI.Window(0, this.chatwindowRect, this.ChatWindow, "Chat");
                 }
                 UnityEngine.GUI.skin = this.skinright;
                 if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2), 0f, (float)(80), (float)(30)), "Logout"))
@@ -152,11 +152,11 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                     UnityEngine.GUI.enabled = false;
                 }
                 UnityEngine.GUI.skin = this.skinleft;
-                if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.Invoke(typeof(UnityEngine.GUI), "Button", new object[] { (object)new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 160), 0f, (float)(80), (float)(30)), GUINavegation.gamebutton })))
+                if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.Invoke(typeof(UnityEngine.GUI), "Button", new object[] { new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 160), 0f, (float)(80), (float)(30)), GUINavegation.gamebutton })))
                 {
                     if (this.finishtext)
                     {
-                        this.finishtext.text = (string)string.Empty;
+                        this.finishtext.text = string.Empty;
                     }
                     GUINavegation.gamestate = "RESTART";
                     GUINavegation.loading = true;
@@ -176,7 +176,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                     {
                         if (this.finishtext)
                         {
-                            this.finishtext.text = (string)string.Empty;
+                            this.finishtext.text = string.Empty;
                         }
                         UnityEngine.Object.Destroy(UnityEngine.GameObject.Find("ConnectionGUI"));
                         UnityEngine.Application.LoadLevel("Settings");
@@ -194,7 +194,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                     {
                         if (this.finishtext)
                         {
-                            this.finishtext.text = (string)string.Empty;
+                            this.finishtext.text = string.Empty;
                         }
                         UnityEngine.Application.LoadLevel("Instructions");
                     }
@@ -212,7 +212,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                     {
                         if (this.finishtext)
                         {
-                            this.finishtext.text = (string)string.Empty;
+                            this.finishtext.text = string.Empty;
                         }
                         UnityEngine.Application.LoadLevel("About");
                     }
@@ -225,7 +225,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             UnityEngine.GUI.skin = this.skinalone;
             if (GUINavegation.finished && GUINavegation.messagenabler)
             {
-                UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 100), (float)(300), (float)(200)), (string)string.Empty, "box");
+                UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 100), (float)(300), (float)(200)), string.Empty, "box");
                 if (!GUIQuabetix.server)
                 {
                     UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 90), (float)(UnityEngine.Screen.height / 2 - 50), (float)(200), (float)(100)), GUITimer.playAgainMessage + "Do you want to start a new race?");
@@ -267,14 +267,14 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             {
                 if (UnityEngine.Screen.fullScreen)
                 {
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), ((float)(UnityEngine.Camera.main.pixelRect.height)) - 30f, (float)(120), (float)(30)), "Windowed Mode"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), UnityEngine.Camera.main.pixelRect.height - 30f, (float)(120), (float)(30)), "Windowed Mode"))
                     {
                         UnityEngine.Screen.SetResolution(600, 450, false);
                     }
                 }
                 else
                 {
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), ((float)(UnityEngine.Camera.main.pixelRect.height)) - 30f, (float)(120), (float)(30)), "Fullscreen Mode"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), UnityEngine.Camera.main.pixelRect.height - 30f, (float)(120), (float)(30)), "Fullscreen Mode"))
                     {
                         UnityEngine.Screen.SetResolution(1024, 600, true);
                     }
@@ -282,7 +282,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             }
             else if (UnityEngine.Screen.fullScreen)
             {
-                if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), ((float)(UnityEngine.Camera.main.pixelRect.height)) - 30f, (float)(120), (float)(30)), "Windowed Mode"))
+                if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), UnityEngine.Camera.main.pixelRect.height - 30f, (float)(120), (float)(30)), "Windowed Mode"))
                 {
                     UnityEngine.Screen.SetResolution(800, 600, false);
                 }
@@ -292,7 +292,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
 
     public virtual void ChatWindow(int windowID)
     {
-        if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(5), (float)(5), (float)(10), (float)(10)), (string)string.Empty))
+        if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(5), (float)(5), (float)(10), (float)(10)), string.Empty))
         {
             GUINavegation.showchat = false;
         }
@@ -382,7 +382,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                 {
                     GUIAbout.koins = tempkoins - 1;
                     GUIAbout.coincharged = true;
-                    ((UnityEngine.Component)this).audio.volume = (float)GUISettingss.volumeFX;
+                    ((UnityEngine.Component)this).audio.volume = GUISettingss.volumeFX;
                     ((UnityEngine.Component)this).audio.Play();
                 }
             }
@@ -391,9 +391,9 @@ public class GUINavegation : UnityEngine.MonoBehaviour
 
     public virtual void SendChatMsg()
     {
-        ((UnityEngine.MonoBehaviour)this).StartCoroutine_Auto(((GUINavegation)this).SendMsg("Send Message from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent + " :" + this.myText));
+        this.StartCoroutine_Auto(this.SendMsg("Send Message from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent + " :" + this.myText));
         GUINavegation.chatLog = (GUINavegation.chatLog + "\n" + (GUIQuabetix.username + "        ").Substring(0, 8) + ": " + this.myText);
-        this.myText = (string)string.Empty;
+        this.myText = string.Empty;
     }
 
     public virtual System.Collections.IEnumerator SendMsg(string msg)
@@ -423,10 +423,10 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             GUINavegation.messagenabler = false;
             GUINavegation.showchat = false;
             GUISettingss.selectionMode = 0;
-            GUIQuabetix.msgstring = (string)string.Empty;
+            GUIQuabetix.msgstring = string.Empty;
             GUIQuabetix.hidesome = false;
-            GUIQuabetix.invited = (string)string.Empty;
-            GUIQuabetix.invitedby = (string)string.Empty;
+            GUIQuabetix.invited = string.Empty;
+            GUIQuabetix.invitedby = string.Empty;
             UnityEngine.Object.Destroy(UnityEngine.GameObject.Find("CarRemote"));
             GUISettingss.disabled = false;
             GUIQuabetix.loggedin = false;
@@ -451,11 +451,11 @@ public class GUINavegation : UnityEngine.MonoBehaviour
 
     public virtual void OnApplicationQuit()
     {
-        UnityEngine.PlayerPrefs.SetFloat("VolumeFX", (float)GUISettingss.volumeFX);
+        UnityEngine.PlayerPrefs.SetFloat("VolumeFX", GUISettingss.volumeFX);
         UnityEngine.PlayerPrefs.SetInt("Game", GUISettingss.selectionGame);
         UnityEngine.PlayerPrefs.SetInt("Mode", GUISettingss.selectionMode);
         UnityEngine.PlayerPrefs.SetInt("Car", GUISettingss.selectCar);
-        UnityEngine.PlayerPrefs.SetFloat("ShootLine", (float)GUISettingss.shootline);
+        UnityEngine.PlayerPrefs.SetFloat("ShootLine", GUISettingss.shootline);
         UnityEngine.PlayerPrefs.SetString("Username", GUIQuabetix.username);
         UnityEngine.PlayerPrefs.SetString("Password", string.Empty);
         UnityEngine.PlayerPrefs.SetInt("ShowSettings", ((GUISettingss.showsettings) ? 1 : 0));
@@ -469,17 +469,17 @@ public class GUINavegation : UnityEngine.MonoBehaviour
         {
              if (System.IO.File.Exists("IslandRacer.app/Contents/Data.zip"))
             {
-                lines = Shell.shell((string)"unzip", (string)"-od IslandRacer.app/Contents IslandRacer.app/Contents/Data.zip");
-                System.IO.File.Delete((string)"IslandRacer.app/Contents/Data.zip");
+                lines = Shell.shell("unzip", "-od IslandRacer.app/Contents IslandRacer.app/Contents/Data.zip");
+                System.IO.File.Delete("IslandRacer.app/Contents/Data.zip");
             }
 
         }
         if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer)
         {
-            string pathToZipFile = UnityEngine.Application.dataPath.Substring(0,UnityScript.Lang.Extensions.get_length(UnityEngine.Application.dataPath) - 5);
-            pathToZipFile = pathToZipFile.Replace("/", "\\");
-            string extractTo = pathToZipFile + "\\Data\\Data.zip";
-            string extractTemp = pathToZipFile + "\\Data\\Temp";
+            string extractTo = UnityEngine.Application.dataPath.Substring(0,UnityScript.Lang.Extensions.get_length(UnityEngine.Application.dataPath) - 5);
+            extractTo = extractTo.Replace("/", "\\");
+            string pathToZipFile = extractTo + "\\Data\\Data.zip";
+            string extractTemp = extractTo + "\\Data\\Temp";
        string fileName = UnityEngine.Application.dataPath + "/Data.zip";
             string myUpdateFilePath = UnityEngine.Application.dataPath + "/Update.vbs";
             if (System.IO.File.Exists(fileName))
@@ -490,9 +490,9 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                 }
 
                 System.IO.StreamWriter SW = System.IO.File.CreateText("Data\\Update.vbs");
-                SW.WriteLine("pathToZipFile = \"" + extractTo + "\"");
+                SW.WriteLine("pathToZipFile = \"" + pathToZipFile + "\"");
                 SW.WriteLine("extractTemp = \"" + extractTemp + "\"");
-                SW.WriteLine("extractTo = \"" + pathToZipFile + "\"");
+                SW.WriteLine("extractTo = \"" + extractTo + "\"");
                 SW.WriteLine("Set oUnzipFSO = CreateObject(\"Scripting.FileSystemObject\")");
                 SW.WriteLine("If oUnzipFSO.FolderExists(extractTemp) Then" );
                 SW.WriteLine( "\toUnzipFSO.DeleteFolder(extractTemp)");

@@ -200,11 +200,11 @@ public class GUIQuabetix : MonoBehaviour
 				global::UnityEngine.Rect r13 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 105 + verticaloffset), (float)100, (float)20);
 				global::UnityEngine.GUI.Label(r13, "Password", titleStyleRed);
 				global::UnityEngine.Rect r14 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 90 + verticaloffset), (float)150, (float)20);
-				password = global::UnityEngine.GUI.PasswordField(r14, password, (char)("*"[0]));
+				password = global::UnityEngine.GUI.PasswordField(r14, password, "*"[0]);
 				global::UnityEngine.Event e = global::UnityEngine.Event.current;
 				if (e.type == global::UnityEngine.EventType.KeyDown)
 				{
-					if (e.keyCode == global::UnityEngine.KeyCode.Return || (int)e.keyCode == 271)
+					if (e.keyCode == global::UnityEngine.KeyCode.Return || e.keyCode == global::UnityEngine.KeyCode.KeypadEnter)
 					{
 						StartCoroutine_Auto(TestAndLogin(prevmode));
 					}
@@ -288,24 +288,24 @@ public class GUIQuabetix : MonoBehaviour
 					if (global::UnityEngine.GUI.Button(r32, "Yes"))
 					{
 						StartCoroutine_Auto(SendMsg(((((((protocol + " Invitation accepted from ") + username) + " to ") + invitedby))))) ;
-						for (int b0 = 0; b0 < GUISettingss.Game.Length; b0 = b0 + 1)
+						for (int gameIndex = 0; gameIndex < GUISettingss.Game.Length; gameIndex = gameIndex + 1)
 						{
-							if (tempgame == GUISettingss.Game[b0])
+							if (tempgame == GUISettingss.Game[gameIndex])
 							{
-								GUISettingss.selectionGame = b0;
-								GUISettingss.selectIsland = global::UnityEngine.Mathf.RoundToInt((float)(b0 / 2));
-								int j0 = 0;
+								GUISettingss.selectionGame = gameIndex;
+								GUISettingss.selectIsland = global::UnityEngine.Mathf.RoundToInt((float)(gameIndex / 2));
+								int counter = 0;
 								if (tempcountcourse == "true" || tempcountcourse == "True")
 								{
 									GUISettingss.countercourse = true;
-									j0 = 1;
+									counter = 1;
 								}
 								else
 								{
 									GUISettingss.countercourse = false;
-									j0 = 0;
+									counter = 0;
 								}
-								GUISettingss.selectTrack = b0 % 2 * 2 + j0;
+								GUISettingss.selectTrack = gameIndex % 2 * 2 + counter;
 							}
 						}
 						opponent = invitedby;
@@ -543,9 +543,9 @@ public class GUIQuabetix : MonoBehaviour
 			{
 				monitors.Add(data.Substring(0, data.IndexOf("*")));
 			}
-			for (int i0 = 0; i0 < monitors.Count; i0 = i0 + 1)
+			for (int i = 0; i < monitors.Count; i = i + 1)
 			{
-				if (monitors[i0].Substring(monitors[i0].IndexOf("#") + 1) == username)
+				if (monitors[i].Substring(monitors[i].IndexOf("#") + 1) == username)
 				{
 					connected = true;
 				}
@@ -585,9 +585,9 @@ public class GUIQuabetix : MonoBehaviour
 				{
 					monitors.Add(data.Substring(0, data.IndexOf("*")));
 				}
-				for (int i0 = 0; i0 < monitors.Count; i0 = i0 + 1)
+				for (int i = 0; i < monitors.Count; i = i + 1)
 				{
-					if (monitors[i0].Substring(monitors[i0].IndexOf("#") + 1) == username)
+					if (monitors[i].Substring(monitors[i].IndexOf("#") + 1) == username)
 					{
 						connected = true;
 					}
@@ -690,16 +690,16 @@ public class GUIQuabetix : MonoBehaviour
 		{
 			friendslist = new string[monitors.Count];
 			statuslist = new string[monitors.Count];
-			for (int i0 = 0; i0 < monitors.Count; i0 = i0 + 1)
+			for (int i = 0; i < monitors.Count; i = i + 1)
 			{
-				string player = monitors[i0];
-				statuslist[i0] = player.Substring(0, player.IndexOf("#"));
-				friendslist[i0] = player.Substring(player.IndexOf("#") + 1);
-				if (friendslist[i0] == username)
+				string player = monitors[i];
+				statuslist[i] = player.Substring(0, player.IndexOf("#"));
+				friendslist[i] = player.Substring(player.IndexOf("#") + 1);
+				if (friendslist[i] == username)
 				{
-					statuslist[i0] = "me";
+					statuslist[i] = "me";
 				}
-				if (invited != string.Empty && invited == friendslist[i0])
+				if (invited != string.Empty && invited == friendslist[i])
 				{
 					userfound = true;
 				}

@@ -233,14 +233,14 @@ public class GUISettingss : MonoBehaviour
 			if (!RuntimeServices.EqualityOperator(PlayIntroSound.publmayorversion, PlayIntroSound.mayorversion) && !RuntimeServices.ToBool(GUIAbout.macappstore))
 			{
 				UnityRuntimeServices.Invoke(typeof(GUI), "Label", new object[] { new Rect(checked(Screen.width / 2 - 100), Camera.main.pixelRect.height - 75, (float)350, (float)50), RuntimeServices.InvokeBinaryOperator("op_Addition", "There is a new game version ", PlayIntroSound.publishedversion) }, typeof(MonoBehaviour));
-				string text = string.Empty;
+				string updaterSuffix = string.Empty;
 				// On the standalone macOS player, the button reads "Download Updater" when
 				// gameversion equals previousversion.
 				if (Application.platform == RuntimePlatform.OSXPlayer && RuntimeServices.EqualityOperator(PlayIntroSound.gameversion, PlayIntroSound.previousversion))
 				{
-					text = " Updater";
+					updaterSuffix = " Updater";
 				}
-				if (GUI.Button(checked(new Rect(Screen.width / 2 - 75, (float)(Camera.main.pixelRect.height - 50), (float)150, (float)30)), RuntimeServices.op_Addition("Download", text)))
+				if (GUI.Button(checked(new Rect(Screen.width / 2 - 75, Camera.main.pixelRect.height - 50, (float)150, (float)30)), RuntimeServices.op_Addition("Download", updaterSuffix)))
 				{
 					if (Application.platform == RuntimePlatform.OSXDashboardPlayer)
 					{
