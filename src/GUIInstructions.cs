@@ -21,7 +21,7 @@ public class GUIInstructions : UnityEngine.MonoBehaviour
         {
             UnityRuntimeServices.Invoke(typeof(UnityEngine.GUI), "Label", new object[] {
 
-				new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 300), (float)(UnityEngine.Screen.height / 2 - 200), (float)(600), (float)(400)), this.instructions, this.CustomTextBox
+				new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 300, UnityEngine.Screen.height / 2 - 200, 600, 400), this.instructions, this.CustomTextBox
 			}, typeof(UnityEngine.MonoBehaviour));
         }
     }

@@ -59,7 +59,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
     public virtual void Start()
     {
         GUINavegation.chatLog = string.Empty;
-        this.chatwindowRect = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 100), (float)(UnityEngine.Screen.height / 2 - 150), (float)(200), (float)(300));
+        this.chatwindowRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 100, UnityEngine.Screen.height / 2 - 150, 200, 300);
         GUINavegation.messagenabler = true;
         GUINavegation.finished = false;
         GUINavegation.winner = string.Empty;
@@ -123,7 +123,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             if (GUISettingss.disabled && Boo.Lang.Runtime.RuntimeServices.EqualityOperator(GUINavegation.gamestate, "STARTEDONLINE"))
             {
                 UnityEngine.GUI.skin = this.skinleft;
-                if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 80), 0f, (float)(80), (float)(30)), "Chat"))
+                if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 80, 0f, 80, 30), "Chat"))
                 {
                     if (GUINavegation.showchat)
                     {
@@ -140,7 +140,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                     this.chatwindowRect = UnityEngine.GUI.Window(0, this.chatwindowRect, this.ChatWindow, "Chat");
                 }
                 UnityEngine.GUI.skin = this.skinright;
-                if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2), 0f, (float)(80), (float)(30)), "Logout"))
+                if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2, 0f, 80, 30), "Logout"))
                 {
                     GUINavegation.StopGame();
                 }
@@ -152,7 +152,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                     UnityEngine.GUI.enabled = false;
                 }
                 UnityEngine.GUI.skin = this.skinleft;
-                if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.Invoke(typeof(UnityEngine.GUI), "Button", new object[] { new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 160), 0f, (float)(80), (float)(30)), GUINavegation.gamebutton })))
+                if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.Invoke(typeof(UnityEngine.GUI), "Button", new object[] { new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 160, 0f, 80, 30), GUINavegation.gamebutton })))
                 {
                     if (this.finishtext)
                     {
@@ -166,13 +166,13 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                 UnityEngine.GUI.skin = this.skincenter;
                 if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityEngine.Application.loadedLevelName, "Settings"))
                 {
-                    UnityEngine.GUI.SelectionGrid(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 80), 0f, (float)(80), (float)(30)), 0, new string[] {
+                    UnityEngine.GUI.SelectionGrid(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 80, 0f, 80, 30), 0, new string[] {
 						"Settings"
 					}, 1);
                 }
                 else
                 {
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 80), 0f, (float)(80), (float)(30)), "Settings"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 80, 0f, 80, 30), "Settings"))
                     {
                         if (this.finishtext)
                         {
@@ -184,13 +184,13 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                 }
                 if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityEngine.Application.loadedLevelName, "Instructions"))
                 {
-                    UnityEngine.GUI.SelectionGrid(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2), 0f, (float)(80), (float)(30)), 0, new string[] {
+                    UnityEngine.GUI.SelectionGrid(new UnityEngine.Rect(UnityEngine.Screen.width / 2, 0f, 80, 30), 0, new string[] {
 						"Instructions"
 					}, 1);
                 }
                 else
                 {
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2), 0f, (float)(80), (float)(30)), "Instructions"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2, 0f, 80, 30), "Instructions"))
                     {
                         if (this.finishtext)
                         {
@@ -202,13 +202,13 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                 UnityEngine.GUI.skin = this.skinright;
                 if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityEngine.Application.loadedLevelName, "About"))
                 {
-                    UnityEngine.GUI.SelectionGrid(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 + 80), 0f, (float)(80), (float)(30)), 0, new string[] {
+                    UnityEngine.GUI.SelectionGrid(new UnityEngine.Rect(UnityEngine.Screen.width / 2 + 80, 0f, 80, 30), 0, new string[] {
 						"About"
 					}, 1);
                 }
                 else
                 {
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 + 80), 0f, (float)(80), (float)(30)), "About"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 + 80, 0f, 80, 30), "About"))
                     {
                         if (this.finishtext)
                         {
@@ -225,18 +225,18 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             UnityEngine.GUI.skin = this.skinalone;
             if (GUINavegation.finished && GUINavegation.messagenabler)
             {
-                UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 100), (float)(300), (float)(200)), string.Empty, "box");
+                UnityEngine.GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 150, UnityEngine.Screen.height / 2 - 100, 300, 200), string.Empty, "box");
                 if (!GUIQuabetix.server)
                 {
-                    UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 90), (float)(UnityEngine.Screen.height / 2 - 50), (float)(200), (float)(100)), GUITimer.playAgainMessage + "Do you want to start a new race?");
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 50), (float)(UnityEngine.Screen.height / 2 + 30), (float)(40), (float)(30)), "Yes"))
+                    UnityEngine.GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 90, UnityEngine.Screen.height / 2 - 50, 200, 100), GUITimer.playAgainMessage + "Do you want to start a new race?");
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 50, UnityEngine.Screen.height / 2 + 30, 40, 30), "Yes"))
                     {
                         GUINavegation.finished = false;
                         GUIQuabetix.restartGame = true;
                         GUINavegation.sameisland = true;
                         GUINavegation.gamestate = "RESTARTONLINE";
                     }
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 + 10), (float)(UnityEngine.Screen.height / 2 + 30), (float)(40), (float)(30)), "No"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 + 10, UnityEngine.Screen.height / 2 + 30, 40, 30), "No"))
                     {
                         GUINavegation.finished = true;
                         GUINavegation.messagenabler = false;
@@ -248,10 +248,10 @@ public class GUINavegation : UnityEngine.MonoBehaviour
                 }
                 else
                 {
-                    UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 90), (float)(UnityEngine.Screen.height / 2 - 50), (float)(200), (float)(100)), GUITimer.playAgainMessage + "Please wait until the other player accepts to start over.");
+                    UnityEngine.GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 90, UnityEngine.Screen.height / 2 - 50, 200, 100), GUITimer.playAgainMessage + "Please wait until the other player accepts to start over.");
                     GUINavegation.sameisland = true;
                     GUINavegation.gamestate = "RESTARTONLINE";
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 40), (float)(UnityEngine.Screen.height / 2 + 30), (float)(80), (float)(30)), "Cancel"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 40, UnityEngine.Screen.height / 2 + 30, 80, 30), "Cancel"))
                     {
                         GUINavegation.finished = true;
                         GUINavegation.messagenabler = false;
@@ -267,14 +267,14 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             {
                 if (UnityEngine.Screen.fullScreen)
                 {
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), UnityEngine.Camera.main.pixelRect.height - 30f, (float)(120), (float)(30)), "Windowed Mode"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 60, UnityEngine.Camera.main.pixelRect.height - 30f, 120, 30), "Windowed Mode"))
                     {
                         UnityEngine.Screen.SetResolution(600, 450, false);
                     }
                 }
                 else
                 {
-                    if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), UnityEngine.Camera.main.pixelRect.height - 30f, (float)(120), (float)(30)), "Fullscreen Mode"))
+                    if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 60, UnityEngine.Camera.main.pixelRect.height - 30f, 120, 30), "Fullscreen Mode"))
                     {
                         UnityEngine.Screen.SetResolution(1024, 600, true);
                     }
@@ -282,7 +282,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             }
             else if (UnityEngine.Screen.fullScreen)
             {
-                if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 60), UnityEngine.Camera.main.pixelRect.height - 30f, (float)(120), (float)(30)), "Windowed Mode"))
+                if (UnityEngine.GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 60, UnityEngine.Camera.main.pixelRect.height - 30f, 120, 30), "Windowed Mode"))
                 {
                     UnityEngine.Screen.SetResolution(800, 600, false);
                 }
@@ -292,13 +292,13 @@ public class GUINavegation : UnityEngine.MonoBehaviour
 
     public virtual void ChatWindow(int windowID)
     {
-        if (UnityEngine.GUI.Button(new UnityEngine.Rect((float)(5), (float)(5), (float)(10), (float)(10)), string.Empty))
+        if (UnityEngine.GUI.Button(new UnityEngine.Rect(5, 5, 10, 10), string.Empty))
         {
             GUINavegation.showchat = false;
         }
-        UnityEngine.GUI.Label(new UnityEngine.Rect((float)(5), (float)(20), this.chatwindowRect.width - 10, this.chatwindowRect.height - 55), GUINavegation.chatLog, this.chatStyle);
-        this.myText = UnityEngine.GUI.TextField(new UnityEngine.Rect((float)(5), this.chatwindowRect.height - 25, this.chatwindowRect.width - 50, (float)(20)), this.myText);
-        if (UnityEngine.GUI.Button(new UnityEngine.Rect(this.chatwindowRect.width - 45, this.chatwindowRect.height - 25, (float)(42), (float)(20)), "Send"))
+        UnityEngine.GUI.Label(new UnityEngine.Rect(5, 20, this.chatwindowRect.width - 10, this.chatwindowRect.height - 55), GUINavegation.chatLog, this.chatStyle);
+        this.myText = UnityEngine.GUI.TextField(new UnityEngine.Rect(5, this.chatwindowRect.height - 25, this.chatwindowRect.width - 50, 20), this.myText);
+        if (UnityEngine.GUI.Button(new UnityEngine.Rect(this.chatwindowRect.width - 45, this.chatwindowRect.height - 25, 42, 20), "Send"))
         {
             if (Boo.Lang.Runtime.RuntimeServices.NotEqual(this.myText, string.Empty))
             {
@@ -311,7 +311,7 @@ public class GUINavegation : UnityEngine.MonoBehaviour
             UnityEngine.Rect r = new UnityEngine.Rect(0 - this.chatwindowRect.width / 2, 0 - this.chatwindowRect.height / 2, UnityEngine.Screen.width + this.chatwindowRect.width, UnityEngine.Screen.height + this.chatwindowRect.height);
             if (!r.Contains(new UnityEngine.Vector2(this.chatwindowRect.x + this.chatwindowRect.width / 2, this.chatwindowRect.y + this.chatwindowRect.height / 2)))
             {
-                this.chatwindowRect = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 100), (float)(UnityEngine.Screen.height / 2 - 150), (float)(200), (float)(300));
+                this.chatwindowRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 100, UnityEngine.Screen.height / 2 - 150, 200, 300);
             }
         }
     }

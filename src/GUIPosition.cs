@@ -35,7 +35,7 @@ public class GUIPosition : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		GUI.DrawTexture(new Rect(Camera.main.pixelRect.width - 20, Camera.main.pixelRect.height - 30, (float)16, (float)22), cone);
+		GUI.DrawTexture(new Rect(Camera.main.pixelRect.width - 20, Camera.main.pixelRect.height - 30, 16, 22), cone);
 	}
 
 	public virtual void Main()

@@ -119,7 +119,7 @@ public class GUIQuabetix : MonoBehaviour
 			float timefordouble = global::UnityEngine.Time.realtimeSinceStartup;
 			if (GUISettingss.selectionMode == 2 && loggedin && timefordouble - leaveTime < 0.4f)
 			{
-				global::UnityEngine.Rect r00 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 44), (float)130, (float)125);
+				global::UnityEngine.Rect r00 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 44, 130, 125);
 				if (r00.Contains(new global::UnityEngine.Vector2(global::UnityEngine.Input.mousePosition.x, global::UnityEngine.Input.mousePosition.y)))
 				{
 					Invite();
@@ -147,7 +147,7 @@ public class GUIQuabetix : MonoBehaviour
 		{
 			doneTesting = false;
 			errorstring = "Error: " + myPubIPWWW.error + " Please check your network and try again.";
-			yield return new global::UnityEngine.WaitForSeconds((float)3);
+			yield return new global::UnityEngine.WaitForSeconds(3);
 			errorstring = string.Empty;
 			GUISettingss.selectionMode = pmode;
 			yield break;
@@ -165,13 +165,13 @@ public class GUIQuabetix : MonoBehaviour
 		{
 			doneTesting = false;
 			errorstring = "Error: " + connectionError;
-			yield return new global::UnityEngine.WaitForSeconds((float)3);
+			yield return new global::UnityEngine.WaitForSeconds(3);
 			errorstring = string.Empty;
 			GUISettingss.selectionMode = pmode;
 		}
 		else
 		{
-			yield return new global::UnityEngine.WaitForSeconds((float)1);
+			yield return new global::UnityEngine.WaitForSeconds(1);
 			StartCoroutine_Auto(Login());
 		}
 	}
@@ -183,7 +183,7 @@ public class GUIQuabetix : MonoBehaviour
 		{
 			if (!loggedin)
 			{
-				global::UnityEngine.Rect r1 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 200), (float)(global::UnityEngine.Screen.height / 2 + 160 + verticaloffset), (float)400, (float)200);
+				global::UnityEngine.Rect r1 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 200, global::UnityEngine.Screen.height / 2 + 160 + verticaloffset, 400, 200);
 				global::UnityEngine.GUI.Label(r1, errorstring);
 				if (GUISettingss.disabled)
 				{
@@ -193,13 +193,13 @@ public class GUIQuabetix : MonoBehaviour
 				{
 					global::UnityEngine.GUI.enabled = false;
 				}
-				global::UnityEngine.Rect r11 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 145 + verticaloffset), (float)100, (float)20);
+				global::UnityEngine.Rect r11 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 145 + verticaloffset, 100, 20);
 				global::UnityEngine.GUI.Label(r11, "Username", titleStyleRed);
-				global::UnityEngine.Rect r12 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 130 + verticaloffset), (float)150, (float)20);
+				global::UnityEngine.Rect r12 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 130 + verticaloffset, 150, 20);
 				username = global::UnityEngine.GUI.TextField(r12, username);
-				global::UnityEngine.Rect r13 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 105 + verticaloffset), (float)100, (float)20);
+				global::UnityEngine.Rect r13 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 105 + verticaloffset, 100, 20);
 				global::UnityEngine.GUI.Label(r13, "Password", titleStyleRed);
-				global::UnityEngine.Rect r14 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 90 + verticaloffset), (float)150, (float)20);
+				global::UnityEngine.Rect r14 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 90 + verticaloffset, 150, 20);
 				password = global::UnityEngine.GUI.PasswordField(r14, password, "*"[0]);
 				global::UnityEngine.Event e = global::UnityEngine.Event.current;
 				if (e.type == global::UnityEngine.EventType.KeyDown)
@@ -218,7 +218,7 @@ public class GUIQuabetix : MonoBehaviour
 				{
 					global::UnityEngine.GUI.enabled = false;
 				}
-				global::UnityEngine.Rect r15 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 58 + verticaloffset), (float)150, (float)30);
+				global::UnityEngine.Rect r15 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 58 + verticaloffset, 150, 30);
 				if (global::UnityEngine.GUI.Button(r15, "Login"))
 				{
 					StartCoroutine_Auto(Login());
@@ -229,7 +229,7 @@ public class GUIQuabetix : MonoBehaviour
 				}
 				if (global::Boo.Lang.Runtime.RuntimeServices.ToBool(GUIAbout.unlocked))
 				{
-					global::UnityEngine.Rect r16 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 25 + verticaloffset), (float)150, (float)30);
+					global::UnityEngine.Rect r16 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 25 + verticaloffset, 150, 30);
 					if (global::UnityEngine.GUI.Button(r16, "Register"))
 					{
 						global::UnityEngine.Application.OpenURL("http://www.raceroom.example/Forums/Register.html");
@@ -240,51 +240,51 @@ public class GUIQuabetix : MonoBehaviour
 			else if (invitedby == string.Empty && invited == string.Empty)
 			{
 				global::UnityEngine.GUI.enabled = false;
-				global::UnityEngine.Rect r2 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 80), (float)(global::UnityEngine.Screen.height / 2 - 135 + verticaloffset), (float)160, (float)132);
+				global::UnityEngine.Rect r2 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 80, global::UnityEngine.Screen.height / 2 - 135 + verticaloffset, 160, 132);
 				global::UnityEngine.GUI.Box(r2, string.Empty);
 				global::UnityEngine.GUI.Box(r2, string.Empty);
 				global::UnityEngine.GUI.Box(r2, string.Empty);
 				global::UnityEngine.GUI.Box(r2, string.Empty);
 				global::UnityEngine.GUI.enabled = true;
-				global::UnityEngine.Rect r21 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 155 + verticaloffset), (float)100, (float)20);
+				global::UnityEngine.Rect r21 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 155 + verticaloffset, 100, 20);
 				global::UnityEngine.GUI.Label(r21, "Players", titleStyleRed);
-				global::UnityEngine.Rect r22 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 75), (float)(global::UnityEngine.Screen.height / 2 - 130 + verticaloffset), (float)150, (float)125);
-				scrollViewVector = global::UnityEngine.GUI.BeginScrollView(r22, scrollViewVector, new global::UnityEngine.Rect((float)0, (float)0, (float)130, (float)(friendslist.Length * 20)));
-				global::UnityEngine.Rect r23 = new global::UnityEngine.Rect((float)0, (float)0, (float)130, (float)(friendslist.Length * 20));
+				global::UnityEngine.Rect r22 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 75, global::UnityEngine.Screen.height / 2 - 130 + verticaloffset, 150, 125);
+				scrollViewVector = global::UnityEngine.GUI.BeginScrollView(r22, scrollViewVector, new global::UnityEngine.Rect(0, 0, 130, friendslist.Length * 20));
+				global::UnityEngine.Rect r23 = new global::UnityEngine.Rect(0, 0, 130, friendslist.Length * 20);
 				selectfriend = global::UnityEngine.GUI.SelectionGrid(r23, selectfriend, friendslist, 1, listStyle);
-				global::UnityEngine.Rect r24 = new global::UnityEngine.Rect((float)80, (float)0, (float)50, (float)(friendslist.Length * 20));
+				global::UnityEngine.Rect r24 = new global::UnityEngine.Rect(80, 0, 50, friendslist.Length * 20);
 				global::UnityEngine.GUI.SelectionGrid(r24, selectfriend, statuslist, 1, listStyleCopy);
 				global::UnityEngine.GUI.EndScrollView();
 				global::UnityEngine.GUI.skin = skinrest;
-				global::UnityEngine.Rect r25 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 80), (float)(global::UnityEngine.Screen.height / 2 + 10 + verticaloffset), (float)78, (float)30);
+				global::UnityEngine.Rect r25 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 80, global::UnityEngine.Screen.height / 2 + 10 + verticaloffset, 78, 30);
 				if (global::UnityEngine.GUI.Button(r25, "Invite"))
 				{
 					Invite();
 				}
-				global::UnityEngine.Rect r26 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 + 2), (float)(global::UnityEngine.Screen.height / 2 + 10 + verticaloffset), (float)78, (float)30);
+				global::UnityEngine.Rect r26 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 + 2, global::UnityEngine.Screen.height / 2 + 10 + verticaloffset, 78, 30);
 				if (global::UnityEngine.GUI.Button(r26, "Logout"))
 				{
 					StartCoroutine_Auto(Logout());
 				}
 				global::UnityEngine.GUI.skin = quabetixSkin;
-				global::UnityEngine.Rect r27 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 200), (float)(global::UnityEngine.Screen.height / 2 + 160 + verticaloffset), (float)400, (float)200);
+				global::UnityEngine.Rect r27 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 200, global::UnityEngine.Screen.height / 2 + 160 + verticaloffset, 400, 200);
 				global::UnityEngine.GUI.Label(r27, errorstring);
 			}
 			else
 			{
 				global::UnityEngine.GUI.enabled = false;
-				global::UnityEngine.Rect r3 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 100), (float)(global::UnityEngine.Screen.height / 2 - 130 + verticaloffset), (float)200, (float)120);
+				global::UnityEngine.Rect r3 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 100, global::UnityEngine.Screen.height / 2 - 130 + verticaloffset, 200, 120);
 				global::UnityEngine.GUI.Box(r3, string.Empty);
 				global::UnityEngine.GUI.Box(r3, string.Empty);
 				global::UnityEngine.GUI.Box(r3, string.Empty);
 				global::UnityEngine.GUI.Box(r3, string.Empty);
 				global::UnityEngine.GUI.enabled = true;
-				global::UnityEngine.Rect r31 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 90), (float)(global::UnityEngine.Screen.height / 2 - 110 + verticaloffset), (float)180, (float)200);
+				global::UnityEngine.Rect r31 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 90, global::UnityEngine.Screen.height / 2 - 110 + verticaloffset, 180, 200);
 				global::UnityEngine.GUI.Label(r31, msgstring);
 				global::UnityEngine.GUI.skin = skinrest;
 				if (invited == string.Empty && !hidesome)
 				{
-					global::UnityEngine.Rect r32 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 80), (float)(global::UnityEngine.Screen.height / 2 + 10 + verticaloffset), (float)78, (float)30);
+					global::UnityEngine.Rect r32 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 80, global::UnityEngine.Screen.height / 2 + 10 + verticaloffset, 78, 30);
 					if (global::UnityEngine.GUI.Button(r32, "Yes"))
 					{
 						StartCoroutine_Auto(SendMsg(((((((protocol + " Invitation accepted from ") + username) + " to ") + invitedby))))) ;
@@ -314,7 +314,7 @@ public class GUIQuabetix : MonoBehaviour
 						hidesome = true;
 						StartCoroutine_Auto(Gotoplay(2));
 					}
-					global::UnityEngine.Rect r36 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 + 2), (float)(global::UnityEngine.Screen.height / 2 + 10 + verticaloffset), (float)78, (float)30);
+					global::UnityEngine.Rect r36 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 + 2, global::UnityEngine.Screen.height / 2 + 10 + verticaloffset, 78, 30);
 					if (global::UnityEngine.GUI.Button(r36, "No"))
 					{
 						StartCoroutine_Auto(SendMsg(((((((protocol + " Invitation denied from ") + username) + " to ") + invitedby))))) ;
@@ -327,7 +327,7 @@ public class GUIQuabetix : MonoBehaviour
 				{
 					if (!hidesome)
 					{
-						global::UnityEngine.Rect r301 = new global::UnityEngine.Rect((float)(global::UnityEngine.Screen.width / 2 - 40), (float)(global::UnityEngine.Screen.height / 2 + 10 + verticaloffset), (float)80, (float)30);
+						global::UnityEngine.Rect r301 = new global::UnityEngine.Rect(global::UnityEngine.Screen.width / 2 - 40, global::UnityEngine.Screen.height / 2 + 10 + verticaloffset, 80, 30);
 						if (global::UnityEngine.GUI.Button(r301, "Cancel"))
 						{
 							StartCoroutine_Auto(SendMsg(((((((protocol + " Invitation cancelled from ") + username) + " to ") + invited))))) ;
@@ -355,7 +355,7 @@ public class GUIQuabetix : MonoBehaviour
 		invitedby = string.Empty;
 		errorstring = "Connection timed out. Please try again.";
 		global::UnityEngine.Network.Disconnect();
-		yield return new global::UnityEngine.WaitForSeconds((float)3);
+		yield return new global::UnityEngine.WaitForSeconds(3);
 		errorstring = string.Empty;
 	}
 
@@ -649,7 +649,7 @@ public class GUIQuabetix : MonoBehaviour
 		while (loggedin && global::UnityEngine.Application.loadedLevelName == "Settings")
 		{
 			yield return StartCoroutine_Auto(Beam());
-			yield return new global::UnityEngine.WaitForSeconds((float)2);
+			yield return new global::UnityEngine.WaitForSeconds(2);
 		}
 	}
 
@@ -924,7 +924,7 @@ public class GUIQuabetix : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator FadeMessage()
 	{
-		yield return new global::UnityEngine.WaitForSeconds((float)3);
+		yield return new global::UnityEngine.WaitForSeconds(3);
 		errorstring = string.Empty;
 	}
 

@@ -58,7 +58,7 @@ public class GUIRadar : MonoBehaviour
 			float angle = Mathf.Atan2(relative.x, relative.z);
 			float pointX = distance * Mathf.Sin(angle);
 			float pointY = distance * Mathf.Cos(angle);
-			GUI.DrawTexture(checked(new Rect((float)(xradar - 50), (float)(yradar - 50), (float)100, (float)100)), radartext);
+			GUI.DrawTexture(checked(new Rect(xradar - 50, yradar - 50, 100, 100)), radartext);
 			// Screen y grows downward, so forward (+z) is subtracted to draw upward. The -7
 			// centres the 14 px dot.
 			GUI.DrawTexture(new Rect(xradar + pointX - 7, yradar - pointY - 7, 14, 14), radarpoint);
@@ -67,7 +67,7 @@ public class GUIRadar : MonoBehaviour
 			Matrix4x4 matrix = GUI.matrix;
 			float degree = Time.time * 100;
 			GUIUtility.RotateAroundPivot(degree, new Vector2(xradar, yradar));
-			GUI.DrawTexture(checked(new Rect((float)(xradar - 50), (float)(yradar - 50), (float)100, (float)100)), radarTriangle);
+			GUI.DrawTexture(checked(new Rect(xradar - 50, yradar - 50, 100, 100)), radarTriangle);
 			GUI.matrix = matrix;
 		}
 	}

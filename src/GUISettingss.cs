@@ -136,40 +136,40 @@ public class GUISettingss : MonoBehaviour
 				GUI.enabled = false;
 			}
 			prevGame = selectionGame;
-			GUI.Label(checked(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 - 200), (float)80, (float)20)), "Island", titleStyle);
+			GUI.Label(checked(new Rect(Screen.width / 2 - 300, Screen.height / 2 - 200, 80, 20)), "Island", titleStyle);
 			GUI.skin = skintop;
 			// The three single-cell grids act as one radio group drawn with different skins. Each
 			// grid receives the selection minus its offset, so a grid not holding the selection
 			// gets an out-of-range index and hands it back unchanged unless it is clicked.
-			selectIsland = GUI.SelectionGrid(checked(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 - 180), (float)100, (float)30)), selectIsland, new string[1]
+			selectIsland = GUI.SelectionGrid(checked(new Rect(Screen.width / 2 - 300, Screen.height / 2 - 180, 100, 30)), selectIsland, new string[1]
 			{
 				Island[0]
 			}, 1);
 			GUI.skin = skinmiddle;
-			selectIsland = checked(1 + GUI.SelectionGrid(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 - 150), (float)100, (float)30), selectIsland - 1, new string[1]
+			selectIsland = checked(1 + GUI.SelectionGrid(new Rect(Screen.width / 2 - 300, Screen.height / 2 - 150, 100, 30), selectIsland - 1, new string[1]
 			{
 				Island[1]
 			}, 1));
 			GUI.skin = skinbottom;
-			selectIsland = checked(2 + GUI.SelectionGrid(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 - 120), (float)100, (float)30), selectIsland - 2, new string[1]
+			selectIsland = checked(2 + GUI.SelectionGrid(new Rect(Screen.width / 2 - 300, Screen.height / 2 - 120, 100, 30), selectIsland - 2, new string[1]
 			{
 				Island[2]
 			}, 1));
-			GUI.Label(checked(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 - 80), (float)80, (float)20)), "Track", titleStyle);
+			GUI.Label(checked(new Rect(Screen.width / 2 - 300, Screen.height / 2 - 80, 80, 20)), "Track", titleStyle);
 			GUI.skin = skintop;
-			selectTrack = GUI.SelectionGrid(checked(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 - 60), (float)80, (float)30)), selectTrack, new string[1]
+			selectTrack = GUI.SelectionGrid(checked(new Rect(Screen.width / 2 - 300, Screen.height / 2 - 60, 80, 30)), selectTrack, new string[1]
 			{
 				Track[0]
 			}, 1);
 			GUI.skin = skinmiddle;
 			// This grid holds two cells, so it covers tracks 1 and 2 and is twice as tall.
-			selectTrack = checked(1 + GUI.SelectionGrid(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 - 30), (float)80, (float)60), selectTrack - 1, new string[2]
+			selectTrack = checked(1 + GUI.SelectionGrid(new Rect(Screen.width / 2 - 300, Screen.height / 2 - 30, 80, 60), selectTrack - 1, new string[2]
 			{
 				Track[1],
 				Track[2]
 			}, 1));
 			GUI.skin = skinbottom;
-			selectTrack = checked(3 + GUI.SelectionGrid(new Rect((float)(Screen.width / 2 - 300), (float)(Screen.height / 2 + 30), (float)80, (float)30), selectTrack - 3, new string[1]
+			selectTrack = checked(3 + GUI.SelectionGrid(new Rect(Screen.width / 2 - 300, Screen.height / 2 + 30, 80, 30), selectTrack - 3, new string[1]
 			{
 				Track[3]
 			}, 1));
@@ -187,17 +187,17 @@ public class GUISettingss : MonoBehaviour
 				countercourse = false;
 			}
 			GUI.skin = skinrest;
-			GUI.Label(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 200), (float)80, (float)30)), "Options", titleStyle);
-			showsettings = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 180), (float)110, (float)30)), showsettings, "Settings First");
-			music = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 140), (float)100, (float)30)), music, "Play Music");
-			noshadows = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 100), (float)110, (float)30)), noshadows, "Faster Render");
+			GUI.Label(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 - 200, 80, 30)), "Options", titleStyle);
+			showsettings = GUI.Toggle(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 - 180, 110, 30)), showsettings, "Settings First");
+			music = GUI.Toggle(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 - 140, 100, 30)), music, "Play Music");
+			noshadows = GUI.Toggle(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 - 100, 110, 30)), noshadows, "Faster Render");
 			// Same Car and Pro Racer can only be edited in Match mode (1).
 			if (selectionMode != 1)
 			{
 				GUI.enabled = false;
 			}
-			sameCar = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 60), (float)100, (float)30)), sameCar, "Same Car");
-			proracer = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 - 20), (float)120, (float)30)), proracer, "Pro Racer");
+			sameCar = GUI.Toggle(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 - 60, 100, 30)), sameCar, "Same Car");
+			proracer = GUI.Toggle(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 - 20, 120, 30)), proracer, "Pro Racer");
 			if (selectionMode != 1 && !hideoptions)
 			{
 				GUI.enabled = true;
@@ -207,17 +207,17 @@ public class GUISettingss : MonoBehaviour
 			{
 				GUI.enabled = false;
 			}
-			newisland = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 + 20), (float)100, (float)30)), newisland, "New Island");
+			newisland = GUI.Toggle(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 + 20, 100, 30)), newisland, "New Island");
 			if (selectIsland != 0 && !hideoptions)
 			{
 				GUI.enabled = true;
 			}
 			// The paint of the car: colours 0-7 tint it, the last cell (8) keeps its own paint.
-			selectedColor = GUI.SelectionGrid(checked(new Rect((float)(Screen.width / 2 - 135), (float)(Screen.height / 2 + 130), (float)270, (float)30)), selectedColor, colorsList, 9, colorStyle);
+			selectedColor = GUI.SelectionGrid(checked(new Rect(Screen.width / 2 - 135, Screen.height / 2 + 130, 270, 30)), selectedColor, colorsList, 9, colorStyle);
 			// The Proxy toggle appears only in Online mode, and only when activateProxyUse is set.
 			if (selectionMode == 2 && activateProxyUse)
 			{
-				proxyUse = GUI.Toggle(checked(new Rect((float)(Screen.width / 2 + 200), (float)(Screen.height / 2 + 60), (float)100, (float)30)), proxyUse, "Proxy");
+				proxyUse = GUI.Toggle(checked(new Rect(Screen.width / 2 + 200, Screen.height / 2 + 60, 100, 30)), proxyUse, "Proxy");
 			}
 			if (hideoptions)
 			{
@@ -232,7 +232,7 @@ public class GUISettingss : MonoBehaviour
 			// one, except in App Store builds.
 			if (!RuntimeServices.EqualityOperator(PlayIntroSound.publmayorversion, PlayIntroSound.mayorversion) && !RuntimeServices.ToBool(GUIAbout.macappstore))
 			{
-				UnityRuntimeServices.Invoke(typeof(GUI), "Label", new object[] { new Rect(checked(Screen.width / 2 - 100), Camera.main.pixelRect.height - 75, (float)350, (float)50), RuntimeServices.InvokeBinaryOperator("op_Addition", "There is a new game version ", PlayIntroSound.publishedversion) }, typeof(MonoBehaviour));
+				UnityRuntimeServices.Invoke(typeof(GUI), "Label", new object[] { new Rect(checked(Screen.width / 2 - 100), Camera.main.pixelRect.height - 75, 350, 50), RuntimeServices.InvokeBinaryOperator("op_Addition", "There is a new game version ", PlayIntroSound.publishedversion) }, typeof(MonoBehaviour));
 				string updaterSuffix = string.Empty;
 				// On the standalone macOS player, the button reads "Download Updater" when
 				// gameversion equals previousversion.
@@ -240,7 +240,7 @@ public class GUISettingss : MonoBehaviour
 				{
 					updaterSuffix = " Updater";
 				}
-				if (GUI.Button(checked(new Rect(Screen.width / 2 - 75, Camera.main.pixelRect.height - 50, (float)150, (float)30)), RuntimeServices.op_Addition("Download", updaterSuffix)))
+				if (GUI.Button(checked(new Rect(Screen.width / 2 - 75, Camera.main.pixelRect.height - 50, 150, 30)), RuntimeServices.op_Addition("Download", updaterSuffix)))
 				{
 					if (Application.platform == RuntimePlatform.OSXDashboardPlayer)
 					{
