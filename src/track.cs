@@ -511,7 +511,7 @@ public partial class track : MonoBehaviour {
 			highest = keyNode.num;
 		}
 		// Only target 0 (tilting) calls a routine here. Side 0 is right and any other value is
-		// left; the range goes in lowest highest.
+		// left; the range goes in lowest first.
 		if (target==0) {
 			if (side==0) {
 				AdjustHeights2TiltingRight(lowest,highest);
